@@ -1,0 +1,8 @@
+namespace Fennovik.Mobile.DiverMobile
+{
+    public enum ApplicationMode
+    {
+        SimpleMode,
+        ExtendedMode
+    }
+}
