@@ -28,8 +28,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 			c = new esColumnMetadata("CO_CODE", 1, typeof(System.String), esSystemType.String);
 			c.PropertyName = ColumnNames.CoCode;
 			c.IsInPrimaryKey = true;
-			// Command codes hold at most 3 characters.
-			c.CharacterMaxLength = 3;
+			c.CharacterMaxLength = 30;
 			m_columns.Add(c);
 			
 			c = new esColumnMetadata("LT_TYPE", 2, typeof(System.Int32), esSystemType.Int32);
@@ -41,7 +40,8 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 			c = new esColumnMetadata("LP_CODE", 3, typeof(System.String), esSystemType.String);
 			c.PropertyName = ColumnNames.LpCode;
 			c.IsInPrimaryKey = true;
-			c.CharacterMaxLength = 255;
+			// Single-character code, mapped to nchar below.
+			c.CharacterMaxLength = 1;
 			m_columns.Add(c);
 			
 			c = new esColumnMetadata("LP_NUMBER_OF_DATA", 4, typeof(System.Int32), esSystemType.Int32);
@@ -52,12 +52,13 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 			c = new esColumnMetadata("PD_ID", 5, typeof(System.Int32), esSystemType.Int32);
 			c.PropertyName = ColumnNames.PdId;
 			c.NumericPrecision = 10;
+			c.IsNullable = true;
 			m_columns.Add(c);
 			
 			c = new esColumnMetadata("LP_MESSAGE", 6, typeof(System.String), esSystemType.String);
 			c.PropertyName = ColumnNames.LpMessage;
-			// Messages hold at most 64 characters.
-			c.CharacterMaxLength = 64;
+			c.CharacterMaxLength = 255;
+			c.IsNullable = true;
 			m_columns.Add(c);
 				
 
@@ -150,7 +151,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 					meta.AddTypeMap("FtNumber", new esTypeMap("int", "System.Int32"));			
 					meta.AddTypeMap("CoCode", new esTypeMap("nvarchar", "System.String"));			
 					meta.AddTypeMap("LtType", new esTypeMap("int", "System.Int32"));			
-					meta.AddTypeMap("LpCode", new esTypeMap("nvarchar", "System.String"));			
+					meta.AddTypeMap("LpCode", new esTypeMap("nchar", "System.String"));			
 					meta.AddTypeMap("LpNumberOfData", new esTypeMap("int", "System.Int32"));			
 					meta.AddTypeMap("PdId", new esTypeMap("int", "System.Int32"));			
 					meta.AddTypeMap("LpMessage", new esTypeMap("nvarchar", "System.String"));			

@@ -474,7 +474,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 			// Loaded rows are passed back into this entity through its load callback.
 			query.OnLoadDelegate = this.OnQueryLoaded;
 			
-			if (!this.es2.HasConnection)
+			if (!query.es2.HasConnection)
 			{
 				// Only copied when the query has no connection of its own.
 				query.es2.Connection = ((IEntity)this).Connection;
