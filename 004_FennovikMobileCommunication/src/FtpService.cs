@@ -4,6 +4,7 @@ using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using OpenNETCF.Net.Ftp;
+using FtpWebRequest = OpenNETCF.Net.Ftp.FtpWebRequest;
 
 namespace Fennovik.Mobile.Communication
 {

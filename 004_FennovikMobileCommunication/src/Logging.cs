@@ -10,7 +10,9 @@ namespace Fennovik.Mobile.Communication
     {
         Information = 0,
         Error = 1,
-        Warning = 2
+        Warning = 2,
+        Fatal = 3,
+        CommunicationError = 4
     }
 
     /// <summary>

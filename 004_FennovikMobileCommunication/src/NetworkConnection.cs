@@ -153,7 +153,7 @@ namespace Fennovik.Mobile.Communication
           {
               // Each subkey of this connection-manager provider key names one configured
               // connection.
-              RegistryKey mcKey = Registry.LocalMachine.OpenSubKey(@"\Comm\ConnMgr\Providers\{EF097F4C-DC4B-4c98-8FF6-AEF805DC0E8E}");
+              RegistryKey mcKey = Registry.LocalMachine.OpenSubKey(@"Comm\ConnMgr\Providers\{EF097F4C-DC4B-4c98-8FF6-AEF805DC0E8E}");
               if (mcKey != null)
               {
                   String[] subkeys = mcKey.GetSubKeyNames();
@@ -162,7 +162,7 @@ namespace Fennovik.Mobile.Communication
                       // Takes subkeys named "HTTP" plus a separator character; the GUID text
                       // starts at index 5. A name shorter than four characters, or text that is
                       // not a GUID, throws and ends in the catch.
-                      if (subkeys[i].Substring(0, 4).Equals("HTTP"))
+                      if (subkeys[i].Substring(0, 4).Equals("HTTP", StringComparison.OrdinalIgnoreCase))
                           guids.Add(new Guid(subkeys[i].Substring(5)));
                   }
                   return guids.Count > 0;
