@@ -55,13 +55,13 @@ namespace Fennovik.Mobile.DiverMobile
             }
             finally
             {
-                // DiverTwo fills the Diver slot and DiverOne the Baro slot; any other number
+                // Diver fills the Diver slot and Baro the Baro slot; any other number
                 // leaves both unchanged.
-                if (logger.DiverNumber == DiverNumber.DiverTwo)
+                if (logger.DiverNumber == DiverNumber.Diver)
                 {
                     Diver = logger;
                 }
-                else if (logger.DiverNumber == DiverNumber.DiverOne)
+                else if (logger.DiverNumber == DiverNumber.Baro)
                 {
                     Baro = logger;
                 }

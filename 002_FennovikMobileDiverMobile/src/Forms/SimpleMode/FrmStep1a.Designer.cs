@@ -599,7 +599,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
         /// </summary>
         /// <param name="diver"></param>
         /// <returns></returns>
-        public Int32 GetImageIndex(Logger diver) {
+        public static Int32 GetImageIndex(Logger diver) {
             #region Bepaal Imagelist Index
 
             if (diver.BatteryVoltage == null) return -1;

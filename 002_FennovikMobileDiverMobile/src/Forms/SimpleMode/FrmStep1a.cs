@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using Fennovik.Mobile.Communication;
 using Fennovik.Mobile.General;
-using Fennovik.Mobile.DiverMobile.Messages;
 using Fennovik.Mobile.DiverMobile.Control;
 using Fennovik.Mobile.Data;
 

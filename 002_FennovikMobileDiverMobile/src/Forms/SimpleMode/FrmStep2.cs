@@ -518,7 +518,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
                     if (dataToSave.Count > 0)
                     {
                         DataFile dataFile = new DataFile(dataToSave.ToArray(), MobileSettings.Instance.QueueFolder, dateRead ?? DateTime.Now,
-                                                processedLogger.LocationCode, processedLogger.SerialNumber, DataFile.NameConventions.IncludeCountry, DataFile.NameConventions.IncludeUnitId, default(DataFile.NameConventions));
+                                                processedLogger.LocationCode, processedLogger.SerialNumber, DataFile.NameConventions.Location, DataFile.NameConventions.DateTime, DataFile.NameConventions.SerialNumber);
                         dataFile.Save();
                     }
                 }

@@ -337,7 +337,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
             {
                 // A single one-shot pass: it lists queued .DAT files, fills the list, waits 5
                 // seconds, then uploads on the UI thread.
-                var files = Directory.GetFiles(MobileSettings.Instance.QueueFolder, "*.DAT");
+                var files = Directory.GetFiles(MobileSettings.Instance.QueueFolder, "*.dat");
 
                 pbMain.Maximum = files.Length;
                 pbMain.Step = 1;
