@@ -5,7 +5,9 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Fennovik.Mobile.Communication;
-using Fennovik.Mobile.DxtStart.Control;
+using Fennovik.Mobile.DiverMobile;
+using Fennovik.Mobile.DiverMobile.Control;
+using Fennovik.Mobile.DiverMobile.Forms.SimpleMode;
 using Fennovik.Mobile.General;
 
 namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
@@ -202,7 +204,7 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
           // All rows share this one timestamp, and it also names the file.
           var date = DateTime.Now;
           // Every logger detected at start is paired, whether or not its row was ticked. A MAC
-          // gives a row only when it has both a OneDiverOrBarologger entry and a TwoDivers entry.
+          // gives a row only when it has both a Baro entry and a Diver entry.
           // Only the first of each is used.
           var values = _initialDetectedLoggers.GroupBy(logger => logger.MacAddress);
           foreach (var value in values) {
@@ -211,8 +213,8 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
             // First throws when no entry matches. The empty catch below then leaves parent or
             // child null, and that MAC is skipped.
             try {
-              parent = value.First(logger => logger.DiverNumber == DiverNumber.OneDiverOrBarologger);
-              child = value.First(logger => logger.DiverNumber == DiverNumber.TwoDivers);
+              parent = value.First(logger => logger.DiverNumber == DiverNumber.Baro);
+              child = value.First(logger => logger.DiverNumber == DiverNumber.Diver);
             } catch {} // Supress exceptions
             if (parent != null && child != null) {
               output.Add(new[] {
@@ -300,7 +302,7 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
                         StartWakeUpSession();
                         // Each logger gets its own awake slot. The slot is ended after the start
                         // attempt, but only when the wake-up call for it succeeded. A logger whose
-                        // wake-up fails is left untouched.
+                        // wake-up fails is left untouched and shows as failed.
                         if (this._mobileService.StartWakeUpSessionLogger(macAddress)) {
 
                             if (diverBaro.Baro == null) {
@@ -316,6 +318,8 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
                                 this.UpdateListItem(lstLocations, macAddress, String.Format("{0} failed to start", diverBaro.Name));
                             }
                             this._mobileService.EndAwakeSlotLogger(macAddress);
+                        } else {
+                            this.UpdateListItem(lstLocations, macAddress, String.Format("{0} failed to start", diverBaro.Name));
                         }
                     }
                 }
@@ -391,9 +395,9 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
             var diverBaroList = new Dictionary<string, DiverBaro>();
             // Get detected loggers that were detected at the initial start of the application
             foreach (var barologger in _initialDetectedLoggers.OrderBy(logger => logger.DisplayName)) {
-                // Only OneDiverOrBarologger entries get a row; TwoDivers entries are used only for
+                // Only Baro entries get a row; Diver entries are used only for
                 // the CSV. If a MAC appears twice, the one first in DisplayName order wins.
-                if (barologger.DiverNumber == DiverNumber.OneDiverOrBarologger) {
+                if (barologger.DiverNumber == DiverNumber.Baro) {
                     if (!diverBaroList.ContainsKey(barologger.MacAddress)) {
                         diverBaroList.Add(barologger.MacAddress, new DiverBaro(barologger));
                     }

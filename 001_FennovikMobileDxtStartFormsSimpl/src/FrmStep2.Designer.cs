@@ -25,7 +25,7 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
             this.btnReScan = new System.Windows.Forms.Button();
             this.btnSkip = new System.Windows.Forms.Button();
             this.lblInfo = new System.Windows.Forms.Label();
-            this.lstInfo = new Fennovik.Mobile.DxtStart.Control.CollectingListview();
+            this.lstInfo = new Fennovik.Mobile.DiverMobile.Control.CollectingListview();
             this.lblTitle = new System.Windows.Forms.Label();
             this.pboBattery = new System.Windows.Forms.PictureBox();
             this.imlIcons = new System.Windows.Forms.ImageList();
@@ -145,7 +145,7 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
         private System.Windows.Forms.ImageList imlIcons;
         private System.Windows.Forms.ImageList imageList1;
         private System.Windows.Forms.Label lblInfo;
-        private Fennovik.Mobile.DxtStart.Control.CollectingListview lstInfo;
+        private Fennovik.Mobile.DiverMobile.Control.CollectingListview lstInfo;
         private System.Windows.Forms.PictureBox pboBattery;
         private System.Windows.Forms.Button btnQuit;
         private System.Windows.Forms.Button btnFTP;

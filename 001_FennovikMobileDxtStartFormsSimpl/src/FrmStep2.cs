@@ -12,7 +12,9 @@ using System.Windows.Forms;
 using OpenNETCF.Windows.Forms;
 using Fennovik.Mobile.Communication;
 using Fennovik.Mobile.Data.DatabaseObjects;
-using Fennovik.Mobile.DxtStart.Control;
+using Fennovik.Mobile.DiverMobile;
+using Fennovik.Mobile.DiverMobile.Control;
+using Fennovik.Mobile.DiverMobile.Forms.SimpleMode;
 using Fennovik.Mobile.General;
 
 #endregion
@@ -573,9 +575,9 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
                                                 item.SerialNumber,
                                                     new[]
                                                         {
-                                                            DataFile.NameConventions.WithMessageType,
-                                                            DataFile.NameConventions.DateTimeAddedAsHex
-                                                            , DataFile.NameConventions.WithLevel}
+                                                            DataFile.NameConventions.Location,
+                                                            DataFile.NameConventions.DateTime
+                                                            , DataFile.NameConventions.SerialNumber}
                             );
                         file.Save();
                     }

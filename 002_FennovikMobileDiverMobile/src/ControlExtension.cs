@@ -3,7 +3,7 @@ using System.Reflection;
 
 namespace Fennovik.Mobile.DiverMobile
 {
-    static class ControlExtension
+    public static class ControlExtension
     {
         delegate void SetControlPropertyThreadSafeDelegate(System.Windows.Forms.Control control, string propertyName, object propertyValue);
         /// <summary>

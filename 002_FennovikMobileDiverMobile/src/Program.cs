@@ -9,7 +9,7 @@ namespace Fennovik.Mobile.DiverMobile
     /// Allows only one running copy; a second launch exits quietly, and a start-up failure is shown
     /// to the user.
     /// </summary>
-    internal static class Program
+    public static class Program
     {
         /// <summary>
         /// Last-error value that CreateMutex sets when a mutex of the same name already exists.

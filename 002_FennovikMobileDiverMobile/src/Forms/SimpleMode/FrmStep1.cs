@@ -34,6 +34,12 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
         private int _count;
         private Thread _scanThread;
         private bool _closingAllowed;
+
+        /// <summary>
+        /// When set, creates the step shown after the scan in place of steps 1a and 2 (the DXT
+        /// start program's step 1a); Retry from it scans again.
+        /// </summary>
+        public static Func<MobileService, Image, Form> NextStep;
         #endregion
 
         #region Constructor
@@ -175,7 +181,14 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
             _mobileService.GatewayErrorReceived -= MobileServiceGatewayErrorReceived;
 
             DialogResult result;
-            using (var step1a = new FrmStep1a(_mobileService, pboDiverGateBatt.Image))
+            if (NextStep != null)
+            {
+                using (var next = NextStep(_mobileService, pboDiverGateBatt.Image))
+                {
+                    result = next.ShowDialog();
+                }
+            }
+            else using (var step1a = new FrmStep1a(_mobileService, pboDiverGateBatt.Image))
             {
                 result = step1a.ShowDialog();
                 if (result == DialogResult.Yes)
