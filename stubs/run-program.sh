@@ -4,7 +4,7 @@
 # pair (near end: Config.xml's PortName), an FTP server as Config.xml's Ftp* keys describe it
 # (files land in $FTP_ROOT, default /tmp/fennovik-ftp), and the program under Mono, under Xvfb when
 # there is no display. The stand-ins stop when the program ends; their output goes to gateway.log
-# and ftp.log in the program's folder. Build first: dotnet build stubs/Gateway <program's project>
+# and ftp.log in the program's folder. Build first: dotnet build stubs/Gateway && dotnet build <program's project>
 #
 # usage: stubs/run-program.sh <program .exe> [gateway data file, default stubs/Gateway/loggers.txt]
 set -e
