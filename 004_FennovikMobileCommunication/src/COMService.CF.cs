@@ -9,7 +9,8 @@ namespace Fennovik.Mobile.Communication
 {
 	/// <summary>
 	/// Wraps an OpenNETCF Port. Received bytes go to ComServiceDataReceived, MobileException
-	/// failures to ComServiceErrorReceived, and any other exception to the database log.
+	/// failures to ComServiceErrorReceived, and any other exception to the database log; a failed
+	/// send goes to both.
 	/// </summary>
 	public class ComServiceOpenNETCF : IDisposable
 	{
@@ -125,6 +126,7 @@ namespace Fennovik.Mobile.Communication
 			catch (Exception ex)
 			{
 				Logging.Instance.LogToDatabase(ex, LogType.Error);
+				RaiseComServiceErrorReceived(new MobileException(ex.Message, ex));
 			}
 		}
 

@@ -28,7 +28,7 @@ namespace Fennovik.Mobile.Communication
 		readonly SerialPort _serialComPort = new SerialPort();
 
 		/// <summary>
-		/// Maximum accepted input from serial port
+		/// Initial size of the input buffer of one receive event
 		/// </summary>
 		const int MaximumMessageSize = 1024;
 
@@ -44,6 +44,8 @@ namespace Fennovik.Mobile.Communication
 		{
 			//Initialize serial connection
 			_serialComPort.PortName = portName;			
+			_serialComPort.ReadTimeout = readTimeout;
+			_serialComPort.WriteTimeout = writeTimeout;
 			// The handler is attached before the port is opened, so the first incoming data
 			// reaches subscribers.
 			_serialComPort.DataReceived += DataReceived;
@@ -113,15 +115,17 @@ namespace Fennovik.Mobile.Communication
 		{
 			try
 			{
-				// Bytes are collected in a MaximumMessageSize buffer, then trimmed to the count
-				// actually read. For example, 5 pending bytes give a 5-byte array, and none
-				// pending gives an empty array.
+				// Bytes are collected in a MaximumMessageSize buffer, doubled whenever it is full,
+				// then trimmed to the count actually read. For example, 5 pending bytes give a
+				// 5-byte array, and none pending gives an empty array.
 				var b = new byte[MaximumMessageSize];
 				var cnt = 0;
 				// The loop reads until BytesToRead is zero, so bytes arriving during the loop join
 				// this batch. One event may therefore carry part of a message or several messages.
 				while (_serialComPort.BytesToRead > 0)
 				{
+					if (cnt == b.Length)
+						Array.Resize(ref b, b.Length * 2);
 					b[cnt] = (byte) _serialComPort.ReadByte();
 					cnt++;
 				}
@@ -162,8 +166,8 @@ namespace Fennovik.Mobile.Communication
 					Thread.Sleep(100);
 				}
 				
-				// A null message throws here, and that exception is logged to the database rather
-				// than raised as an error event.
+				// A null message throws here; that exception, like a failed open or write, is
+				// logged to the database and raised as an error event.
 				_serialComPort.Write(message, 0, message.Length);
 			}
 			catch (MobileException ex)
@@ -173,6 +177,7 @@ namespace Fennovik.Mobile.Communication
 			catch (Exception ex)
 			{
 				Logging.Instance.LogToDatabase(ex, LogType.Error);
+				RaiseComServiceErrorReceived(new MobileException(ex.Message, ex));
 			}
 		}
 

@@ -48,7 +48,7 @@ namespace Fennovik.Mobile.Communication
             req.Credentials = Credentials;
             req.Method = "STOR";
 
-            using (FileStream stream = new FileStream(localFile, FileMode.Open))
+            using (FileStream stream = new FileStream(localFile, FileMode.Open, FileAccess.Read))
             {
                 req.ContentLength = stream.Length;
                 using (Stream requestStream = req.GetRequestStream())
@@ -62,9 +62,12 @@ namespace Fennovik.Mobile.Communication
                 }
             }
 
-            // The local file is deleted only after the whole file has been written and the request
-            // stream has closed without an exception. Any failure before this throws and leaves
-            // the file on the device. This method never returns false.
+            // The server's reply to the stored file; a refused or failed store throws here.
+            req.GetResponse().Close();
+
+            // The local file is deleted only after the whole file has been written and the server
+            // has confirmed it. Any failure before this throws and leaves the file on the device.
+            // This method never returns false.
             File.Delete(localFile);
 
             return true;

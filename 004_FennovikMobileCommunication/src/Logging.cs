@@ -40,7 +40,7 @@ namespace Fennovik.Mobile.Communication
         public void WriteDebugLine(string message)
         {
             // Each line starts with a timestamp from Momentje, then a tab, then the message.
-            message = string.Format("{0}\t{1}\t", Momentje.ToString("dd-MM-yyyy hh:mm:ss.fff"), message);
+            message = string.Format("{0}\t{1}\t", Momentje.ToString("dd-MM-yyyy HH:mm:ss.fff"), message);
             if (MobileSettings.Instance.UseLogging)
             {
                 // The file is opened in append mode and closed again for every line.

@@ -162,7 +162,9 @@ namespace Fennovik.Mobile.Communication
 
         private void ComServiceComServiceDataReceived(byte[] dataReceived)
         {
-            DataBuffer.AddRange(dataReceived);
+            // Waits while ParseResponseData holds the buffer.
+            lock (DataBuffer)
+                DataBuffer.AddRange(dataReceived);
         }
 
         private void ComServiceComServiceErrorReceived(MobileException ex)
@@ -435,13 +437,14 @@ namespace Fennovik.Mobile.Communication
         /// </summary>
         private void ParseResponseData(List<byte> dataReceived)
         {
+            // Bytes received while parsing wait until the buffer has been cleared below.
+            Monitor.Enter(DataBuffer);
             try
             {
                 var messageCounter = 0;
                 int? beginOfMessage = null;
 
-                // The last buffered byte is never looked at by this loop.
-                for (var i = 0; i < dataReceived.Count - 1; i++)
+                for (var i = 0; i < dataReceived.Count; i++)
                 {
                     var data = dataReceived[i];
                     if (data == MobileSettings.Instance.GatewayMessageStartByte && beginOfMessage == null)
@@ -467,11 +470,13 @@ namespace Fennovik.Mobile.Communication
                             CommandQueue.Enqueue(messageArray);
                         }
 
-                        // Consumed bytes are removed from the front of the list. This relies on
-                        // the message having started at index 0.
+                        // Consumed bytes are removed from the front of the list, and parsing
+                        // starts again at index 0. This relies on the message having started at
+                        // index 0.
                         dataReceived.RemoveRange(0, messageArray.Count());
                         beginOfMessage = null;
-                        messageCounter++;
+                        messageCounter = 0;
+                        i = -1;
                     }
                     else if (beginOfMessage != null)
                     {
@@ -509,7 +514,8 @@ namespace Fennovik.Mobile.Communication
                                         var macAddress = result["MAC_ADDRESS"].ToString();
 
                                         AddLogger(macAddress);
-                                        e = e + 10;
+                                        // The next frame is now at the front.
+                                        e = -1;
                                         dataReceived.RemoveRange(0, 11);
                                     }
                                 break;
@@ -541,7 +547,7 @@ namespace Fennovik.Mobile.Communication
                                     // On the wake-up finished frame only 9 bytes are removed, the
                                     // wake-up timer is stopped, and the comm-session timer starts
                                     // counting the session duration.
-                                    if (msgTrans.ByteArrayToHexString() == "06-00-00-00-00-00-00-00-00")    // Wakeup finished
+                                    if (msgTrans.Take(9).ToArray().ByteArrayToHexString() == "06-00-00-00-00-00-00-00-00")    // Wakeup finished
                                     {
                                         dataReceived.RemoveRange(0, 9);
                                         if (_wakeupSessionTimer != null)
@@ -573,7 +579,9 @@ namespace Fennovik.Mobile.Communication
                                             }
                                         }
                                     }
-                                    e += msgTrans.Length - 1;
+                                    // The removed bytes were at the front, where the next frame
+                                    // now starts.
+                                    e = -1;
                                     break;
 
                                 default:
@@ -606,6 +614,7 @@ namespace Fennovik.Mobile.Communication
                 // Whatever was not consumed is discarded, so partial frames do not carry over into
                 // the next parse.
                 DataBuffer.Clear();
+                Monitor.Exit(DataBuffer);
             }
         }
 

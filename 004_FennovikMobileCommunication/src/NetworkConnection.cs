@@ -75,7 +75,7 @@ namespace Fennovik.Mobile.Communication
           _connectionManager.ConnectionFailed += ConnectionManagerOnConnectionFailed;
           _connectionManager.Disconnected += ConnectionManagerOnDisconnect;
           _connectionManager.ConnectionStateChanged += ConnectionManagerOnConnectionStateChanged;
-          // Manual-reset, so once signalled it stays signalled until something resets it.
+          // Manual-reset, so once signalled it stays signalled until Connect resets it.
           _connectionWaitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
 
       }
@@ -129,6 +129,8 @@ namespace Fennovik.Mobile.Communication
       {
           try
           {
+              // Cleared first, so the wait below is for this attempt's callback.
+              _connectionWaitHandle.Reset();
               _connectionManager.Connect(guid, false, ConnectionMode.Asynchronous);
           }
           catch (Exception)
@@ -149,11 +151,12 @@ namespace Fennovik.Mobile.Communication
       /// </summary>
       private static bool GetActiveHttpConnection(ref List<Guid> guids)
       {
+          RegistryKey mcKey = null;
           try
           {
               // Each subkey of this connection-manager provider key names one configured
               // connection.
-              RegistryKey mcKey = Registry.LocalMachine.OpenSubKey(@"Comm\ConnMgr\Providers\{EF097F4C-DC4B-4c98-8FF6-AEF805DC0E8E}");
+              mcKey = Registry.LocalMachine.OpenSubKey(@"Comm\ConnMgr\Providers\{EF097F4C-DC4B-4c98-8FF6-AEF805DC0E8E}");
               if (mcKey != null)
               {
                   String[] subkeys = mcKey.GetSubKeyNames();
@@ -171,9 +174,13 @@ namespace Fennovik.Mobile.Communication
           }
           catch (Exception)
           {
-              // Any registry or parse failure is reported as "no connections". GUIDs added before
-              // the failure stay in the list.
-              return false;
+              // After a registry or parse failure the GUIDs added before it are still tried.
+              return guids.Count > 0;
+          }
+          finally
+          {
+              if (mcKey != null)
+                  mcKey.Close();
           }
       }
 

@@ -136,6 +136,30 @@ namespace Fennovik.Mobile.Communication.Tests
             }
         }
 
+        /// <summary>
+        /// While the first detection is handled, as a screen does on its UI thread, the next
+        /// frames arrive; they come in together and are each detected.
+        /// </summary>
+        [Fact]
+        public void FramesArrivingWhileADetectionIsHandledAreDetectedToo()
+        {
+            using (var service = new MobileService())
+            {
+                var detected = new List<Logger>();
+                service.GatewayLoggerDetected += logger =>
+                {
+                    if (detected.Count == 0)
+                        Thread.Sleep(1000);
+                    detected.Add(logger);
+                };
+                Assert.True(service.StartTransparantMode());
+
+                service.StartWakeUpSession();
+
+                Assert.Equal(12, detected.Count);
+            }
+        }
+
         [Fact]
         public void OpensAndEndsTheSlotOfALogger()
         {

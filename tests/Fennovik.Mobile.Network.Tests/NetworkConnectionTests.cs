@@ -27,6 +27,10 @@ namespace Fennovik.Mobile.Network.Tests
             connection.Disconnect();
             Assert.Equal(ConnectionStatus.Disconnected, connection.Status);
             Assert.True(disconnected);
+
+            // A second attempt waits for its own connection too.
+            Assert.True(connection.ConnectToAny());
+            Assert.Equal(ConnectionStatus.Connected, connection.Status);
         }
 
         [Fact]

@@ -42,6 +42,14 @@ namespace OpenNETCF.Net.Ftp
             return new RequestStream(_request);
         }
 
+        /// <summary>
+        /// The server's reply to the command; a refused command throws a WebException.
+        /// </summary>
+        public override WebResponse GetResponse()
+        {
+            return _request.GetResponse();
+        }
+
         private sealed class RequestStream : Stream
         {
             private readonly System.Net.FtpWebRequest _request;
