@@ -22,13 +22,13 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 			// DN_NUMBER is the single-column primary key, which is why Delete and the logger join
 			// use it alone.
 			c = new esColumnMetadata("DN_NUMBER", 0, typeof(System.Int32), esSystemType.Int32);
-			c.PropertyName = ColumnNames.DnNumber;
+			c.PropertyName = PropertyNames.DnNumber;
 			c.IsInPrimaryKey = true;	
 			c.NumericPrecision = 10;
 			m_columns.Add(c);
 			
 			c = new esColumnMetadata("DN_NAME", 1, typeof(System.String), esSystemType.String);
-			c.PropertyName = ColumnNames.DnName;
+			c.PropertyName = PropertyNames.DnName;
 			c.CharacterMaxLength = 255;
 			m_columns.Add(c);
 				

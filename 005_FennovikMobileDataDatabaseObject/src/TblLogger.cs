@@ -264,7 +264,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		{
 			if(_TblLoggerDataCollectionByLgId != null)
 			{
-				Apply(_TblLoggerDataCollectionByLgId, "LgId", this.LgId);
+				Apply(_TblLoggerDataCollectionByLgId, "LG_ID", this.LgId);
 			}
 		}
 

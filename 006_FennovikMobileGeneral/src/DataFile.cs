@@ -37,9 +37,9 @@ namespace Fennovik.Mobile.General {
         /// <param name="nameConventionParts">The combination of file name conventions.</param>
         public DataFile(byte[] data, string fileLocation, DateTime dateTime, string location, string serialNumber, params NameConventions[] nameConventionParts) {
             _data = data;
-            // Only the date and hour are kept, for example 2009-03-05 14:07 becomes "2009030514".
-            // Two files for the same hour with the same other parts therefore share a name.
-            _dateTime = dateTime.ToString("yyyyMMddHH");
+            // The date and time to the second are kept, for example 2009-03-05 14:07:00 becomes
+            // "20090305140700", so a logger read again within the hour keeps its earlier file.
+            _dateTime = dateTime.ToString("yyyyMMddHHmmss");
             _fileLocation = fileLocation;
             _location = location;
             _serialNumber = serialNumber;
@@ -76,7 +76,7 @@ namespace Fennovik.Mobile.General {
                     bufferList.Add(RemoveReservedCharacters(_serialNumber).Trim());
             }
             // Parts are joined with "_", and ".dat" follows only the last one, for example
-            // "2009030514_SiteA.dat". If no part is added the name stays empty.
+            // "20090305140700_SiteA.dat". If no part is added the name stays empty.
             for (int i = 0; i < bufferList.Count; i++) {
                 var item = bufferList[i];
                 buffer.Append(item);

@@ -45,9 +45,9 @@ namespace Fennovik.Mobile.General {
             var bufferInfo = new ArrayList();
             var rootDirectoryInfo = new DirectoryInfo("\\");
 
-            // Both Directory and System must be set. A root entry with only one of these flags is
-            // not treated as a storage card.
-            FileAttributes storageDevice = FileAttributes.Directory | FileAttributes.System;
+            // Both Directory and Temporary must be set, as on the root folder of a storage card. A
+            // root entry with only one of these flags is not treated as a storage card.
+            FileAttributes storageDevice = FileAttributes.Directory | FileAttributes.Temporary;
 
             foreach (DirectoryInfo directoryInfo in rootDirectoryInfo.GetDirectories()) {
                 if ((directoryInfo.Attributes & storageDevice) == storageDevice) {

@@ -401,9 +401,8 @@ namespace Fennovik.Mobile.General {
                 var storagecards = DirectoryHelper.GetStorageCardNames();
                 if(storagecards!=null && storagecards.Length > 0)
                     return GetSettingValue<string>("QueueFolder", String.Format(@"\{0}", storagecards[0]));
-                // A leading backslash is prefixed here. Because the assembly folder path already
-                // starts with one, this can produce a double backslash.
-                return GetSettingValue<string>("QueueFolder", String.Format(@"\{0}", System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)));
+                // The assembly folder path already starts with a backslash, so it is used as it is.
+                return GetSettingValue<string>("QueueFolder", System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase));
             }
         }
 

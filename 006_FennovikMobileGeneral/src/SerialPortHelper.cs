@@ -36,6 +36,7 @@ namespace Fennovik.Mobile.General {
                         results.Add(new[] { ((String)name).Substring(0, 4), friendlyName == null ? String.Empty : friendlyName });
                     }
                 }
+                keySerial.Close();
             } catch {
                 throw new Exception("Unable to get com port information from Drivers\\Active");
             }
@@ -45,14 +46,16 @@ namespace Fennovik.Mobile.General {
                 keySerial = keySerial.OpenSubKey(@"Software\Microsoft\Bluetooth\Serial\Ports");
 
                 // The Bluetooth step runs only after the active-driver step succeeds. A device
-                // without this registry key makes the whole method throw, even if COM ports were
-                // already found.
+                // without this registry key has no Bluetooth ports; the COM ports found are returned.
+                if (keySerial == null) return results;
                 foreach (String subkeyname in keySerial.GetSubKeyNames()) {
                     subKey = Registry.LocalMachine;
                     subKey = subKey.OpenSubKey(string.Format(@"Software\Microsoft\Bluetooth\Serial\Ports\{0}", subkeyname));
                     var port = subKey.GetValue("Port").ToString().Substring(0, 4);
+                    subKey.Close();
                     results.Add(new[] { port, "Bluetooth" });
                 }
+                keySerial.Close();
             } catch {
                 throw new Exception(@"Unable to get com port information from Software\Microsoft\Bluetooth\Serial\Ports");
             }

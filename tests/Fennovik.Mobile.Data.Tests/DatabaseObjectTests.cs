@@ -168,6 +168,15 @@ namespace Fennovik.Mobile.Data.Tests
         }
 
         [Fact]
+        public void DiverNumberTakesItsValuesByPropertyName()
+        {
+            var diverNumber = new TblDiverNumber();
+            diverNumber.SetProperties(new System.Collections.Hashtable { { "DnNumber", "1" }, { "DnName", "Diver" } });
+            Assert.Equal(1, diverNumber.DnNumber);
+            Assert.Equal("Diver", diverNumber.DnName);
+        }
+
+        [Fact]
         public void SavedLogLineGetsItsLogId()
         {
             var first = new TblLogging { LogMessage = "first", LogDatetime = _time, LogType = "I" };

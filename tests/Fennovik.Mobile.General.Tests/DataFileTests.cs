@@ -28,7 +28,13 @@ namespace Fennovik.Mobile.General.Tests
                 DataFile.NameConventions.Location, DataFile.NameConventions.DateTime, DataFile.NameConventions.SerialNumber);
 
             Assert.True(file.Save());
-            Assert.Equal(_data, File.ReadAllBytes(Path.Combine(_folder, "SiteA_2009030514_AB12.dat")));
+            Assert.Equal(_data, File.ReadAllBytes(Path.Combine(_folder, "SiteA_20090305140700_AB12.dat")));
+
+            // The same logger read again within the hour keeps the earlier file.
+            Assert.True(new DataFile(new byte[] { 4 }, _folder, _time.AddMinutes(45), "Site<A>", "AB/12",
+                DataFile.NameConventions.Location, DataFile.NameConventions.DateTime, DataFile.NameConventions.SerialNumber).Save());
+            Assert.Equal(_data, File.ReadAllBytes(Path.Combine(_folder, "SiteA_20090305140700_AB12.dat")));
+            Assert.Equal(new byte[] { 4 }, File.ReadAllBytes(Path.Combine(_folder, "SiteA_20090305145200_AB12.dat")));
         }
 
         [Fact]
