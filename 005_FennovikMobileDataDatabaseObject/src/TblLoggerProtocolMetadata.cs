@@ -21,42 +21,42 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 			
 			// FT_NUMBER is not part of the key; the primary key is CO_CODE, LT_TYPE and LP_CODE.
 			c = new esColumnMetadata("FT_NUMBER", 0, typeof(System.Int32), esSystemType.Int32);
-			c.PropertyName = ColumnNames.FtNumber;
+			c.PropertyName = PropertyNames.FtNumber;
 			c.NumericPrecision = 10;
 			m_columns.Add(c);
 			
 			c = new esColumnMetadata("CO_CODE", 1, typeof(System.String), esSystemType.String);
-			c.PropertyName = ColumnNames.CoCode;
+			c.PropertyName = PropertyNames.CoCode;
 			c.IsInPrimaryKey = true;
 			c.CharacterMaxLength = 30;
 			m_columns.Add(c);
 			
 			c = new esColumnMetadata("LT_TYPE", 2, typeof(System.Int32), esSystemType.Int32);
-			c.PropertyName = ColumnNames.LtType;
+			c.PropertyName = PropertyNames.LtType;
 			c.IsInPrimaryKey = true;	
 			c.NumericPrecision = 10;
 			m_columns.Add(c);
 			
 			c = new esColumnMetadata("LP_CODE", 3, typeof(System.String), esSystemType.String);
-			c.PropertyName = ColumnNames.LpCode;
+			c.PropertyName = PropertyNames.LpCode;
 			c.IsInPrimaryKey = true;
 			// Single-character code, mapped to nchar below.
 			c.CharacterMaxLength = 1;
 			m_columns.Add(c);
 			
 			c = new esColumnMetadata("LP_NUMBER_OF_DATA", 4, typeof(System.Int32), esSystemType.Int32);
-			c.PropertyName = ColumnNames.LpNumberOfData;
+			c.PropertyName = PropertyNames.LpNumberOfData;
 			c.NumericPrecision = 10;
 			m_columns.Add(c);
 			
 			c = new esColumnMetadata("PD_ID", 5, typeof(System.Int32), esSystemType.Int32);
-			c.PropertyName = ColumnNames.PdId;
+			c.PropertyName = PropertyNames.PdId;
 			c.NumericPrecision = 10;
 			c.IsNullable = true;
 			m_columns.Add(c);
 			
 			c = new esColumnMetadata("LP_MESSAGE", 6, typeof(System.String), esSystemType.String);
-			c.PropertyName = ColumnNames.LpMessage;
+			c.PropertyName = PropertyNames.LpMessage;
 			c.CharacterMaxLength = 255;
 			c.IsNullable = true;
 			m_columns.Add(c);

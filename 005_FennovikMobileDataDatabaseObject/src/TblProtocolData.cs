@@ -494,11 +494,11 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
         {
 			if (this._TblGatewayProtocolCollectionByPdId != null)
 			{
-				Apply(this._TblGatewayProtocolCollectionByPdId, "PdId", this.PdId);  				
+				Apply(this._TblGatewayProtocolCollectionByPdId, "PD_ID", this.PdId);  				
 			}
 			if (this._TblLoggerProtocolCollectionByPdId != null)
 			{
-				Apply(this._TblLoggerProtocolCollectionByPdId, "PdId", this.PdId);  				
+				Apply(this._TblLoggerProtocolCollectionByPdId, "PD_ID", this.PdId);  				
 			}
         }
 		#endregion		

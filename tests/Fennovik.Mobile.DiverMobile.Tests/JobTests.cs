@@ -127,7 +127,7 @@ namespace Fennovik.Mobile.DiverMobile.Tests
             Assert.Equal(0, blocks["DIV00002"]);
             Assert.InRange(blocks["DIV00003"], 1, 630);
             var files = Directory.GetFiles(MobileSettings.Instance.QueueFolder)
-                .ToDictionary(file => Regex.Replace(Path.GetFileName(file), @"_\d{10}_", "_#_"), file => new FileInfo(file).Length);
+                .ToDictionary(file => Regex.Replace(Path.GetFileName(file), @"_\d{14}_", "_#_"), file => new FileInfo(file).Length);
             Assert.Equal(new[] { "North_#_DIV00001.dat", "North_#_DXT00001.dat", "South_#_DXT00002.dat", "Weir_#_DIV00003.dat", "Weir_#_DXT00003.dat" },
                 files.Keys.OrderBy(name => name));
             Assert.Equal(512, files["North_#_DIV00001.dat"]);

@@ -183,7 +183,7 @@ namespace Fennovik.Mobile.DiverMobile.Tests
             var dateTime = DateTime.Now;
             new DataFile(data, MobileSettings.Instance.QueueFolder, dateTime, location, serialNumber,
                 DataFile.NameConventions.Location, DataFile.NameConventions.DateTime, DataFile.NameConventions.SerialNumber).Save();
-            return Path.Combine(MobileSettings.Instance.QueueFolder, string.Format("{0}_{1:yyyyMMddHH}_{2}.dat", location, dateTime, serialNumber));
+            return Path.Combine(MobileSettings.Instance.QueueFolder, string.Format("{0}_{1:yyyyMMddHHmmss}_{2}.dat", location, dateTime, serialNumber));
         }
 
         private static Form WaitFor(Func<Form, bool> match, string what, int seconds)
