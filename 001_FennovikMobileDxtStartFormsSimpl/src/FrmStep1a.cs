@@ -229,12 +229,11 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
             // The file is QueueFolder\yyyyMMdd_links.csv. The StreamWriter overwrites it, so a
             // second start on the same day replaces earlier rows. The header line is written even
             // when no pair was found.
-            TextWriter tw = new StreamWriter(string.Format("{0}\\{1}_links.csv", MobileSettings.Instance.QueueFolder, date.ToString("yyyyMMdd")));
-            for (var i = 0; i < output.Count; i++) {
-              tw.WriteLine(string.Join(delimiter, output[i]));
+            using (TextWriter tw = new StreamWriter(string.Format("{0}\\{1}_links.csv", MobileSettings.Instance.QueueFolder, date.ToString("yyyyMMdd")))) {
+              for (var i = 0; i < output.Count; i++) {
+                tw.WriteLine(string.Join(delimiter, output[i]));
+              }
             }
-
-            tw.Close();
           } catch (Exception exception) {
             // A failed write is only logged; the start sequence is not affected.
             Logging.Instance.LogToDatabase(exception);
@@ -285,7 +284,7 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
                 }
                 // This timer fires on a thread-pool thread every second from now on. It is only
                 // stopped by disposing it, which happens in
-                // MobileServiceCommSessionDurationExpired or GotoStep1.
+                // MobileServiceCommSessionDurationExpired, GotoStep1 or on Quit.
                 _wakeUpSessionTimer = new System.Threading.Timer(WakeUpSessionTimerTick, null, 0, 1000);
                 this._mobileService.StartWakeUpSession();
             }
@@ -466,6 +465,10 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
         private void MnuQuitClick(object sender, EventArgs e) {
             // If the user declines, the form stays open and closing remains blocked.
             if (MobileApplication.MustQuitApplication()) {
+                if (this._wakeUpSessionTimer != null) {
+                    _wakeUpSessionTimer.Dispose();
+                    _wakeUpSessionTimer = null;
+                }
                 this._closingAllowed = true;
                 this.DialogResult = DialogResult.Abort;
             }

@@ -668,11 +668,13 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
         }
 
         /// <summary>
-        /// This skips the logger most recently started in ProcessDataLoggers.
+        /// This skips the logger most recently started in ProcessDataLoggers; before the first
+        /// one there is nothing to skip.
         /// </summary>
         private void MnuSkipClick(object sender, EventArgs e)
         {
-            _currentLogger.SkipLogger();
+            if (_currentLogger != null)
+                _currentLogger.SkipLogger();
         }
 
         private void MnuRescanClick(object sender, EventArgs e)

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using EntitySpaces.DynamicQuery;
+using Fennovik.Mobile.Communication;
 
 namespace Fennovik.Mobile.DiverMobile
 {
@@ -65,13 +66,14 @@ namespace Fennovik.Mobile.DiverMobile
 
                 try
                 {
-                    // Any exception escaping start-up ends here; the user sees a generic message
-                    // and the process exits.
+                    // Any exception escaping start-up ends here: it is logged, the user sees a
+                    // generic message and the process exits.
                     MobileApplication.StartApplication(ApplicationMode.SimpleMode);
                 }
                 catch (Exception ex)
                 {
                     string err = ex.Message;
+                    Logging.Instance.LogToDatabase(ex, LogType.Fatal);
                     MessageBox.Show("See log file for details.\r\nClosing this application.", "Fatal Application Error");
                 }
             }

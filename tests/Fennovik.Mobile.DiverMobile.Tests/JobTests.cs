@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -28,9 +29,25 @@ namespace Fennovik.Mobile.DiverMobile.Tests
         }
 
         [Fact]
-        public void StartBringsTheGatewaySettingsInLineAndAllowsOneCopy()
+        public void StartEndsOnAFailedInitElseBringsTheGatewaySettingsInLineAndAllowsOneCopy()
         {
+            // A file where the queue folder belongs fails the initialisation: the start ends
+            // after its message, before any word to the gateway.
+            string queue = MobileSettings.Instance.QueueFolder;
+            Directory.Delete(queue, true);
+            File.WriteAllText(queue, "");
             int from = _gateway.Records.Length;
+            var failed = Ui.Run(() =>
+            {
+                MobileApplication.StartApplication(ApplicationMode.ExtendedMode);
+                return true;
+            });
+            Ui.Answer("OK");
+            Assert.True(Ui.Result(failed));
+            File.Delete(queue);
+            Directory.CreateDirectory(queue);
+            Assert.Equal(from, _gateway.Records.Length);
+
             var started = Ui.Run(() =>
             {
                 MobileApplication.StartApplication(ApplicationMode.ExtendedMode);
@@ -87,6 +104,25 @@ namespace Fennovik.Mobile.DiverMobile.Tests
             Assert.Equal("Do you want to quit the application?", Ui.Answer("Cancel"));
             Assert.True(step1a.Visible);
             Ui.Click(step1a, "btnQuit");
+            Ui.Answer("OK");
+            Assert.Equal(DialogResult.Abort, Ui.Result(shown));
+            service.Dispose();
+        }
+
+        [Fact]
+        public void SkipBeforeStep2HasALoggerToReadChangesNothing()
+        {
+            // Step 2 waits in vain for the silent MAC address to answer; no logger is read yet.
+            // Skip is clicked on the form's thread, where a fault in its handler comes back here.
+            var service = new MobileService();
+            var silent = new DiverBaro(new Logger("00-11-22-33-44-55-66-04", DiverNumber.Baro) { LocationCode = "Silent" });
+            var shown = Ui.ShowDialog(() => new FrmStep2(service, new Dictionary<string, DiverBaro> { { silent.MacAddress, silent } }));
+            var step2 = Ui.WaitFor<FrmStep2>();
+            Ui.On(step2, () => Ui.Field<Button>(step2, "btnSkip").PerformClick());
+
+            Ui.Until(() => Ui.Enabled(step2, "btnQuit"), "the reading to end");
+            Assert.Equal(new[] { "Silent -1", "    Baro  Blank" }, Ui.Rows(step2, "lstInfo"));
+            Ui.Click(step2, "btnQuit");
             Ui.Answer("OK");
             Assert.Equal(DialogResult.Abort, Ui.Result(shown));
             service.Dispose();

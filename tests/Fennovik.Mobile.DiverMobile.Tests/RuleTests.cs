@@ -25,7 +25,9 @@ namespace Fennovik.Mobile.DiverMobile.Tests
             // Config.xml: battery 3.0 / 3.3 / 3.5 V, signal -70 / -90, correlation 30 / 60; a
             // bound belongs to the band above it. Groups of nine from index 5, from the lowest
             // battery (G1) up; within one, the strongest signal and the lowest correlation last.
+            // No icon without readings, nor for a location without a barometer entry.
             Assert.Equal(-1, FrmStep1a.GetImageIndex(new Logger("00-00-00-00-00-01", DiverNumber.Baro)));
+            Assert.Equal(-1, FrmStep1a.GetImageIndex(null));
             Assert.Equal(13, Index("2.9V", -60, 10));
             Assert.Equal(18, Index("3.0V", -70, 30));
             Assert.Equal(23, Index("3.4V", -90, 60));

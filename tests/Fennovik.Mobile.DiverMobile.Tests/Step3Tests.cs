@@ -41,5 +41,39 @@ namespace Fennovik.Mobile.DiverMobile.Tests
             Assert.Equal(DialogResult.Abort, Ui.Result(shown));
             service.Dispose();
         }
+
+        [Fact]
+        public void Step3MarksEachListedFileInItsRowAndSendsAllIntoARelativeDirectory()
+        {
+            // An empty file is left out of the list; the remote directory is given relative to the
+            // login folder.
+            string configured = MobileSettings.Instance.FtpRemoteDirectory;
+            MobileSettings.Instance.FtpRemoteDirectory = "relative";
+            string remote = Directory.CreateDirectory(Path.Combine(_server.RootFolder, "relative")).FullName;
+            string empty = Path.Combine(MobileSettings.Instance.QueueFolder, "Empty.dat");
+            File.WriteAllBytes(empty, new byte[0]);
+            string diver = Ui.QueueDataFile("North", "DIV00001", "DIVER");
+            string dxt = Ui.QueueDataFile("North", "DXT00001", "DXT-BARO");
+            var service = new MobileService();
+            try
+            {
+                var shown = Ui.ShowDialog(() => new FrmStep1a(service));
+                var step1a = Ui.WaitFor<FrmStep1a>();
+
+                Assert.Equal(new[] { "DIV00001 [Diver] Ok", "DXT00001 [DXT] Ok" }, Ui.VisitStep3(step1a).OrderBy(row => row));
+                Assert.Equal(new[] { empty }, Directory.GetFiles(MobileSettings.Instance.QueueFolder));
+                Assert.True(File.Exists(Path.Combine(remote, Path.GetFileName(diver))));
+                Assert.True(File.Exists(Path.Combine(remote, Path.GetFileName(dxt))));
+
+                Ui.Click(step1a, "btnQuit");
+                Ui.Answer("OK");
+                Assert.Equal(DialogResult.Abort, Ui.Result(shown));
+            }
+            finally
+            {
+                service.Dispose();
+                MobileSettings.Instance.FtpRemoteDirectory = configured;
+            }
+        }
     }
 }

@@ -172,11 +172,12 @@ namespace Fennovik.Mobile.DiverMobile.Forms
             // showing.
             _timer.Enabled = false;
 
-            // A failed init only sets DialogResult; execution still continues into the gateway
-            // connection below.
+            // A failed init ends the start here: the result closes the form, and the Closed
+            // handler exits the application.
             if (!MobileApplication.InitApplication())
             {
                 DialogResult = DialogResult.Cancel;
+                return;
             }
 
             // On failure the form closes, and the Closed handler exits the whole application.

@@ -485,6 +485,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
             Cursor.Current = Cursors.WaitCursor;
             using (FrmStep3 frm = new FrmStep3(pboDiverGateBatt.Image)) {
                 frm.ShowDialog();
+                _mobileService.GatewayErrorReceived += new MobileService.GwErrorReceived(MobileServiceGatewayErrorReceived);
 
                 Cursor.Current = Cursors.Default;
                 // Check queue and disable button when empty
@@ -565,6 +566,11 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
         private void MnuQuitClick(object sender, EventArgs e) {
             // Exit Step1 without processing the Divers/Baro's
             if (MobileApplication.MustQuitApplication()) {
+                _buildListTimer.Enabled = false;
+                _buildListTimer.Dispose();
+                _countDownTimer.Enabled = false;
+                _countDownTimer.Dispose();
+                _mobileService.GatewayErrorReceived -= new MobileService.GwErrorReceived(MobileServiceGatewayErrorReceived);
                 _closingAllowed = true;
                 DialogResult = DialogResult.Abort;
             }
@@ -602,7 +608,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
         public static Int32 GetImageIndex(Logger diver) {
             #region Bepaal Imagelist Index
 
-            if (diver.BatteryVoltage == null) return -1;
+            if (diver == null || diver.BatteryVoltage == null) return -1;
 
             double battery = double.Parse(diver.BatteryVoltage.Substring(0, (diver.BatteryVoltage.Length - 1)));
             int index=0;

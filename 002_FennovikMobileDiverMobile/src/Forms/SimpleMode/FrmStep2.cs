@@ -296,14 +296,13 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
         /// <param name="stateInfo">informatie mbt de state van de timer</param>
         private void WakeUpSessionTimerTick(object stateInfo)
         {
-            // The counter starts at 0 and is incremented through 30, so the label reaches "30 / 30
-            // sec" and then stops changing while the timer keeps firing until the session
-            // finishes. The bar maximum comes from WakeupSessionDuration, not from the 30 shown in
-            // the label.
-            if (_wakeUpSessionCount <= 30)
+            // The counter starts at 0 and is incremented through WakeupSessionDuration, the bar
+            // maximum, so with 3 seconds the label reaches "3 / 3 sec" and then stops changing
+            // while the timer keeps firing until the session finishes.
+            if (_wakeUpSessionCount <= MobileSettings.Instance.WakeupSessionDuration)
             {
                 int current = _wakeUpSessionCount++;
-                UpdateWakeUpSessionProgressBar(current, 30);
+                UpdateWakeUpSessionProgressBar(current, MobileSettings.Instance.WakeupSessionDuration);
             }
         }
 
@@ -556,7 +555,8 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
 
             _mobileService.GatewayErrorReceived -= MobileServiceGatewayErrorReceived;
             _mobileService.GatewayLoggerInfoReceived -= MobileServiceGatewayLoggerInfoReceived;
-            // The handlers stay detached when FrmStep3 returns and this form stays open.
+            // Only the error handler is attached again when FrmStep3 returns and this form stays
+            // open; the reading has ended by then.
             _mobileService.GatewayWakeupFinished -= MobileServiceWakeupSessionFinished;
 
             Cursor.Current = Cursors.WaitCursor;
@@ -564,6 +564,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
             using (var frm = new FrmStep3(pboBattery.Image))
             {
                 frm.ShowDialog();
+                _mobileService.GatewayErrorReceived += MobileServiceGatewayErrorReceived;
                 Cursor.Current = Cursors.Default;
                 string[] files = System.IO.Directory.GetFiles(MobileSettings.Instance.QueueFolder);
                 // The upload step may have emptied the queue folder; FTP is only disabled when no
@@ -587,6 +588,9 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
         {
             if (MobileApplication.MustQuitApplication())
             {
+                _mobileService.GatewayErrorReceived -= MobileServiceGatewayErrorReceived;
+                _mobileService.GatewayLoggerInfoReceived -= MobileServiceGatewayLoggerInfoReceived;
+                _mobileService.GatewayWakeupFinished -= MobileServiceWakeupSessionFinished;
                 _magSluiten = true;
                 DialogResult = DialogResult.Abort;
             }
@@ -594,9 +598,10 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
 
         private void MnuSkipClick(object sender, EventArgs e)
         {
-            // _currentLogger is null until the first logger is read, which is why Skip should stay
-            // disabled until then.
-            _currentLogger.SkipLogger();
+            // _currentLogger is null until the first logger is read; Skip is enabled before then
+            // (at the start and by the wake-up finish), and a click then has nothing to skip.
+            if (_currentLogger != null)
+                _currentLogger.SkipLogger();
         }
 
         private void MnuRescanClick(object sender, EventArgs e)

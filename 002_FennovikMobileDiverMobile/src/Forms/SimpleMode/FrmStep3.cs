@@ -129,9 +129,10 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
                 }
 
                 int amount = 0;
+                bool inRemoteDirectory = false;
 
-                // The list row index is the array index i, which lines up with the rows from
-                // BuildFtpFileList only if no earlier file was skipped there.
+                // The list row index is amount, the count of files listed before this one, as
+                // BuildFtpFileList skips the same files.
                 for (int i = 0; i < files.Length; i++)
                 {
                     var fileString = files[i];
@@ -140,26 +141,29 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
                         continue;
 
                     statusListView.ChangeListItem
-                        (i, ListviewImageIndex.Process, fileName);
+                        (amount, ListviewImageIndex.Process, fileName);
 
                     try
                     {
                         if (ftp.IsConnected)
                         {
-                            // The remote directory is changed again for every file.
-                            if (!string.IsNullOrEmpty(MobileSettings.Instance.FtpRemoteDirectory))
+                            // The remote directory is entered once: a relative one would be
+                            // taken from inside itself for every later file.
+                            if (!inRemoteDirectory && !string.IsNullOrEmpty(MobileSettings.Instance.FtpRemoteDirectory))
                             {
                                 ftp.ChangeDirectory(MobileSettings.Instance.FtpRemoteDirectory);
+                                inRemoteDirectory = true;
                             }
 
-                            var file = File.OpenRead(fileString);
-                            var fileInfo = new FileInfo(fileString);
+                            using (var file = File.OpenRead(fileString))
+                            {
+                                var fileInfo = new FileInfo(fileString);
 
-                            ftp.SendFile(file, fileInfo.Name);
-                            file.Close();
+                                ftp.SendFile(file, fileInfo.Name);
+                            }
 
                             statusListView.ChangeListItem
-                                (i, ListviewImageIndex.Ok, fileName);
+                                (amount, ListviewImageIndex.Ok, fileName);
 
                             // The local file is deleted only after a successful upload; failed
                             // files stay queued for the next run.
@@ -167,13 +171,13 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
                         }
                         else
                         {
-                            statusListView.ChangeListItem(i, ListviewImageIndex.Error, string.Format("{0} {1}", 
+                            statusListView.ChangeListItem(amount, ListviewImageIndex.Error, string.Format("{0} {1}", 
                                 fileName, "no connection"));
                         }
                     }
                     catch (Exception ex)
                     {
-                        statusListView.ChangeListItem(i, ListviewImageIndex.Error, string.Format("{0} {1}",
+                        statusListView.ChangeListItem(amount, ListviewImageIndex.Error, string.Format("{0} {1}",
                             fileName, ex.Message));
                     }
                     // Error files count as processed, so the progress bar always reaches
@@ -259,6 +263,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
                 return null;
             }
             byte[] fileBytes = ReadToEnd(f);
+            f.Close();
             if (fileBytes == null || fileBytes.Length == 0)
                 return null;
 
@@ -282,9 +287,6 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
             var name = idCode.StartsWith("DXT-BARO") || idCode.StartsWith("PRESSURE")
                 ? "DXT"
                 : "Diver";
-
-            if(f != null)
-                f.Close();
 
             return string.Format("{0} [{1}]", serialNumber, name);
         }
