@@ -1,6 +1,6 @@
 // Stand-in for the radio gateway (the Diver-Gate) and the loggers around it, which the handheld
 // reaches over a Bluetooth serial line: a console program at the far end of a socat pty pair.
-// It answers the requests that the protocol rows of 005_.../Database/Protocol.sql define, serving
+// It answers the requests that the protocol rows of Fennovik.Mobile.Data/Database/Protocol.sql define, serving
 // the loggers of the data file it is given, and writes one line to stdout for each thing it did.
 using System;
 using System.Threading;
