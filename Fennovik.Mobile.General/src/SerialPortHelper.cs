@@ -33,7 +33,7 @@ namespace Fennovik.Mobile.General {
                         var friendlyName = Registry.GetValue(@"HKEY_LOCAL_MACHINE\" + key, "FriendlyName", null) as String;
                         // The first four characters are taken, so "COM1:" becomes "COM1". Port
                         // numbers with two digits are cut to their first digit.
-                        results.Add(new[] { ((String)name).Substring(0, 4), friendlyName == null ? String.Empty : friendlyName });
+                        results.Add(new[] { name.Substring(0, 4), friendlyName == null ? String.Empty : friendlyName });
                     }
                 }
                 keySerial.Close();
