@@ -121,15 +121,15 @@ namespace Fennovik.Mobile.General {
                 int length = int.Parse(node.Attributes["length"].Value);
                 string dataType = (node.Attributes["datatype"] != null) ? node.Attributes["datatype"].Value : null;
 
-                var dateBytes = new byte[length];
+                var fieldBytes = new byte[length];
                 // This copies the field's bytes out of the reply. If an offset plus length runs
                 // past the declared length, BlockCopy throws.
-                Buffer.BlockCopy(bytes, start, dateBytes, 0, length);
+                Buffer.BlockCopy(bytes, start, fieldBytes, 0, length);
                 if (dataType != null) {
                     // Type.GetType needs a full type name such as System.UInt16. A name it cannot
                     // resolve returns null and falls through to the hex-string branch.
                     if (Type.GetType(dataType) == typeof(int))
-                        dict.Add(node.Name, (int)dateBytes[0]);
+                        dict.Add(node.Name, (int)fieldBytes[0]);
                     else if (Type.GetType(dataType) == typeof(System.UInt16)) {
                         // VALUE is byte-swapped only when REGISTER decoded to "FF". That requires
                         // REGISTER to appear earlier in the format and to have no datatype, so
@@ -137,25 +137,25 @@ namespace Fennovik.Mobile.General {
                         if (node.Name == "VALUE") // Response to ADS Read always Low Endian!!
                             if (dict["REGISTER"].ToString() == "FF") {
                                 if (BitConverter.IsLittleEndian)
-                                    Array.Reverse(dateBytes);
+                                    Array.Reverse(fieldBytes);
                             }
                         // BitConverter reads in the device's native byte order, so the swap above
                         // flips a two-byte VALUE from the other order on little-endian hardware.
-                        dict.Add(node.Name, BitConverter.ToUInt16(dateBytes, 0));
+                        dict.Add(node.Name, BitConverter.ToUInt16(fieldBytes, 0));
                     }
                     else if (Type.GetType(dataType) == typeof(System.UInt32))
-                        dict.Add(node.Name, BitConverter.ToUInt32(dateBytes, 0));
+                        dict.Add(node.Name, BitConverter.ToUInt32(fieldBytes, 0));
                     else if (Type.GetType(dataType) == typeof(System.UInt64))
-                        dict.Add(node.Name, BitConverter.ToUInt64(dateBytes, 0));
+                        dict.Add(node.Name, BitConverter.ToUInt64(fieldBytes, 0));
                     else if (Type.GetType(dataType) == typeof(System.String))
-                        dict.Add(node.Name, Encoding.ASCII.GetString(dateBytes, 0, dateBytes.Length));
+                        dict.Add(node.Name, Encoding.ASCII.GetString(fieldBytes, 0, fieldBytes.Length));
                     else if (Type.GetType(dataType) == typeof(System.DateTime))
-                        dict.Add(node.Name, Encoding.ASCII.GetString(dateBytes, 0, dateBytes.Length).ParseDatetime());
+                        dict.Add(node.Name, Encoding.ASCII.GetString(fieldBytes, 0, fieldBytes.Length).ParseDatetime());
                     else
-                        dict.Add(node.Name, BitConverter.ToString(dateBytes, 0));
+                        dict.Add(node.Name, BitConverter.ToString(fieldBytes, 0));
                 }
                 else
-                    dict.Add(node.Name, BitConverter.ToString(dateBytes, 0));
+                    dict.Add(node.Name, BitConverter.ToString(fieldBytes, 0));
             }
             // Fields without a datatype, or with an unhandled one, are stored as dash-separated
             // hex, for example "4F-10".
