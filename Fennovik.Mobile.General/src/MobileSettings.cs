@@ -58,7 +58,7 @@ namespace Fennovik.Mobile.General {
         /// </summary>
         /// <typeparam name="T">The type of the setting value</typeparam>
         /// <param name="keyName">The key name of the setting</param>
-        /// <param name="masks">The default value to return if the keyName can't be found in the settings</param>
+        /// <param name="masks">The values filled in for {0} and later placeholders of the stored text</param>
         /// <returns>The value of the setting</returns>
         private static T GetSettingValue<T>(string keyName, params string[] masks) {
             object buffer;
