@@ -17,7 +17,7 @@ namespace Fennovik.Mobile.InstallDLL
         const string  DIVER_MOBILE_INI_FILE = "Diver-Mobile.ini";
         const string  NETCF35_INI_FILE = "NETCFv35.ini";
         const string NETCF35_SR_INI_FILE = "NETCFv35StringResource.ini";
-        const string  SQLCE5_INI_FILE = "SQLCEv35.ini";
+        const string  SQLCE35_INI_FILE = "SQLCEv35.ini";
         const string APP_SUBDIR = @"\Diver-Mobile";
 
         private string TEMP_PATH = System.Environment.SystemDirectory+@"\TEMP\Diver-Mobile";
@@ -83,7 +83,7 @@ namespace Fennovik.Mobile.InstallDLL
             string  arguments = string.Format(argStr,
                 "\"" + Path.Combine(appDir, NETCF35_INI_FILE) + "\"",
                 "\"" + Path.Combine(appDir, NETCF35_SR_INI_FILE) + "\"",
-                "\"" + Path.Combine(appDir, SQLCE5_INI_FILE) + "\"",
+                "\"" + Path.Combine(appDir, SQLCE35_INI_FILE) + "\"",
                 "\"" + Path.Combine(appDir, DIVER_MOBILE_INI_FILE) + "\"");
             // Launches the application manager with all four ini files and does not wait for it,
             // so it keeps reading them from appDir after this handler returns; that is why the
