@@ -74,7 +74,7 @@ namespace Fennovik.Mobile.InstallDLL
             RegistryKey regKey = Registry.LocalMachine.OpenSubKey(CEAPPMGR_PATH);
             // The App Paths key's default (unnamed) value holds the full path of CEAPPMGR.EXE, so
             // GetValue(null) reads it.
-            string installDir = (string) regKey.GetValue(null);
+            string appManagerPath = (string) regKey.GetValue(null);
             regKey.Close();
 
             // The application manager takes the ini paths as one comma-separated list; each path
@@ -88,7 +88,7 @@ namespace Fennovik.Mobile.InstallDLL
             // Launches the application manager with all four ini files and does not wait for it,
             // so it keeps reading them from appDir after this handler returns; that is why the
             // copy above must come first.
-            Process.Start(installDir, arguments);
+            Process.Start(appManagerPath, arguments);
         }
 
         public void CustomInstaller_AfterInstall(object sender, InstallEventArgs e)
