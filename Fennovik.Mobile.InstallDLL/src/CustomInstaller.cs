@@ -109,9 +109,9 @@ namespace Fennovik.Mobile.InstallDLL
             string appDir = GetAppInstallDirectory();
             string[] toUninstall = Directory.GetFiles(appDir);
 
-            foreach (string un in toUninstall)
+            foreach (string file in toUninstall)
             {
-                System.IO.File.Delete(un);
+                System.IO.File.Delete(file);
             }
             // Directory.Delete without recursion throws if subfolders remain; only top-level files
             // were removed above.
