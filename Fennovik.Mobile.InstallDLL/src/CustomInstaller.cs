@@ -44,7 +44,7 @@ namespace Fennovik.Mobile.InstallDLL
             }
 
             // installedDir is the sync software's folder; APP_SUBDIR already starts with a
-            // backslash, so plain concatenation gives e.g. "...\Windows CE Services\Diver-Mobile".
+            // backslash, so plain concatenation gives e.g. "...\Microsoft ActiveSync\Diver-Mobile".
             string installedDir = (string) regKey.GetValue(INSTALLED_DIR);
             string installAddDir = installedDir+APP_SUBDIR;
             regKey.Close();
