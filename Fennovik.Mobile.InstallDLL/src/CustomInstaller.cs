@@ -17,7 +17,7 @@ namespace Fennovik.Mobile.InstallDLL
         const string  DIVER_MOBILE_INI_FILE = "Diver-Mobile.ini";
         const string  NETCF35_INI_FILE = "NETCFv35.ini";
         const string NETCF35_SR_INI_FILE = "NETCFv35StringResource.ini";
-        const string  SQLCE5_INI_FILE = "SQLCEv35.ini";
+        const string  SQLCE35_INI_FILE = "SQLCEv35.ini";
         const string APP_SUBDIR = @"\Diver-Mobile";
 
         private string TEMP_PATH = System.Environment.SystemDirectory+@"\TEMP\Diver-Mobile";
@@ -44,7 +44,7 @@ namespace Fennovik.Mobile.InstallDLL
             }
 
             // installedDir is the sync software's folder; APP_SUBDIR already starts with a
-            // backslash, so plain concatenation gives e.g. "...\Windows CE Services\Diver-Mobile".
+            // backslash, so plain concatenation gives e.g. "...\Microsoft ActiveSync\Diver-Mobile".
             string installedDir = (string) regKey.GetValue(INSTALLED_DIR);
             string installAddDir = installedDir+APP_SUBDIR;
             regKey.Close();
@@ -74,7 +74,7 @@ namespace Fennovik.Mobile.InstallDLL
             RegistryKey regKey = Registry.LocalMachine.OpenSubKey(CEAPPMGR_PATH);
             // The App Paths key's default (unnamed) value holds the full path of CEAPPMGR.EXE, so
             // GetValue(null) reads it.
-            string installDir = (string) regKey.GetValue(null);
+            string appManagerPath = (string) regKey.GetValue(null);
             regKey.Close();
 
             // The application manager takes the ini paths as one comma-separated list; each path
@@ -83,12 +83,12 @@ namespace Fennovik.Mobile.InstallDLL
             string  arguments = string.Format(argStr,
                 "\"" + Path.Combine(appDir, NETCF35_INI_FILE) + "\"",
                 "\"" + Path.Combine(appDir, NETCF35_SR_INI_FILE) + "\"",
-                "\"" + Path.Combine(appDir, SQLCE5_INI_FILE) + "\"",
+                "\"" + Path.Combine(appDir, SQLCE35_INI_FILE) + "\"",
                 "\"" + Path.Combine(appDir, DIVER_MOBILE_INI_FILE) + "\"");
             // Launches the application manager with all four ini files and does not wait for it,
             // so it keeps reading them from appDir after this handler returns; that is why the
             // copy above must come first.
-            Process.Start(installDir, arguments);
+            Process.Start(appManagerPath, arguments);
         }
 
         public void CustomInstaller_AfterInstall(object sender, InstallEventArgs e)
@@ -109,9 +109,9 @@ namespace Fennovik.Mobile.InstallDLL
             string appDir = GetAppInstallDirectory();
             string[] toUninstall = Directory.GetFiles(appDir);
 
-            foreach (string un in toUninstall)
+            foreach (string file in toUninstall)
             {
-                System.IO.File.Delete(un);
+                System.IO.File.Delete(file);
             }
             // Directory.Delete without recursion throws if subfolders remain; only top-level files
             // were removed above.
