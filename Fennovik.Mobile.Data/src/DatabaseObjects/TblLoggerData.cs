@@ -218,7 +218,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 						case "LdDataBlock":
 						
 							if (value == null || value is System.Object)
-								this.LdDataBlock = (System.Object)value;
+								this.LdDataBlock = value;
 							this.OnPropertyChanged(TblLoggerDataMetadata.PropertyNames.LdDataBlock);
 							break;						
 						case "LdCompleteRead":

@@ -60,7 +60,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 				this.query = new TblProtocolDataQuery();
 				InitQuery(this.query);
 			}
-			return (TblProtocolDataQuery)this.query;
+			return this.query;
 		}
 
 				
