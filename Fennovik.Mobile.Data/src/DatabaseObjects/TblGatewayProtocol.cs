@@ -857,8 +857,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		static protected Dictionary<string, MapToMeta> mapDelegates;
 		/// <summary>
 		/// Static initializer builds the singleton metadata and registers the "esDefault" map on
-		/// first use of the type. It must stay below meta and mapDelegates, since static fields
-		/// initialize in textual order.
+		/// first use of the type.
 		/// </summary>
 		static private int _esDefault = RegisterDelegateesDefault();
 		

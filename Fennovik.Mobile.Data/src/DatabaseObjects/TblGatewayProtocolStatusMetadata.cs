@@ -156,8 +156,8 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		#endregion
 
 		/// <summary>
-		/// Order matters: meta and mapDelegates are declared before _esDefault, so the registration
-		/// sets them after their own (null) initializers have run and they are not reset.
+		/// Set by RegisterDelegateesDefault, which the _esDefault initializer runs when the type is
+		/// first used.
 		/// </summary>
 		private static TblGatewayProtocolStatusMetadata meta;
 		protected static Dictionary<string, MapToMeta> mapDelegates;

@@ -169,8 +169,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		static private TblLoggerDataMetadata meta;
 		static protected Dictionary<string, MapToMeta> mapDelegates;
 		/// <summary>
-		/// Declared after meta and mapDelegates so the initialiser runs after their own
-		/// initialisers; moving it above them would let those lines reset the fields to null.
+		/// The value is unused; the initialiser runs the registration when the type is first used.
 		/// </summary>
 		static private int _esDefault = RegisterDelegateesDefault();
     }

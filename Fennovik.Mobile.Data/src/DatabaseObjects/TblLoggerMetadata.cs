@@ -206,8 +206,8 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		#endregion
 
 		/// <summary>
-		/// These fields must stay declared before _esDefault so their default initializers do not
-		/// overwrite what the registration set.
+		/// Set by RegisterDelegateesDefault, which the _esDefault initializer runs when the type is
+		/// first used.
 		/// </summary>
 		private static TblLoggerMetadata meta;
 		protected static Dictionary<string, MapToMeta> mapDelegates;

@@ -179,9 +179,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		static protected Dictionary<string, MapToMeta> mapDelegates;
 		/// <summary>
 		/// Static initializer runs RegisterDelegateesDefault when the type is first touched, so
-		/// meta and mapDelegates exist before Meta() or GetProviderMetadata can be called. It must
-		/// stay after the meta and mapDelegates declarations, because static fields initialize in
-		/// textual order.
+		/// meta and mapDelegates exist before Meta() or GetProviderMetadata can be called.
 		/// </summary>
 		static private int _esDefault = RegisterDelegateesDefault();
 		
