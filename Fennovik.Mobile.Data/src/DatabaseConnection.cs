@@ -6,8 +6,7 @@ namespace Fennovik.Mobile.Data
         public static string DatabaseName { get; set; }
 
         /// <summary>
-        /// Call once before any data access; a second call adds another connection under the same
-        /// name.
+        /// Call before any data access; a second call replaces the connection of the same name.
         /// </summary>
         public static void ConnectToDatabase()
         {

@@ -269,8 +269,8 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		}
 
 		/// <summary>
-		/// Only newly added children get the key. SetColumn is called with false, which leaves rows
-		/// that are already saved unchanged.
+		/// Only newly added children get the key. SetColumn is called with false, so setting it does
+		/// not mark the child as changed.
 		/// </summary>
 		private void Apply(esEntityCollectionBase coll, string key, object value)
 		{

@@ -69,8 +69,8 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 			
 			c = new esColumnMetadata(ColumnNames.LogDatetime, 4, typeof(System.DateTime), esSystemType.DateTime);
 			c.PropertyName = PropertyNames.LogDatetime;
-			// Precision 23 and scale 3 describe a datetime value with millisecond fraction, for
-			// example 2 digits of fraction plus 1 of rounding in the stored ticks.
+			// Precision 23 and scale 3 describe a datetime value with three digits of fractional
+			// seconds.
 			c.NumericPrecision = 23;
 			c.NumericScale = 3;
 			m_columns.Add(c);

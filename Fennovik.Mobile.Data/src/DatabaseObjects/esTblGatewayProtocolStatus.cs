@@ -27,7 +27,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		/// </summary>
 		/// <param name="gpsId">System.Int32 primary key value.</param>
 		/// <returns>
-		///	Returns true upon successful completion, false if the data is already loaded; otherwise a exception is thrown..
+		///	Returns true upon successful completion, false if no row has this key; otherwise an exception is thrown.
 		/// </returns>
 		/// <remarks>
 		///	Loads a single row of entity data from the database using the passed expression
@@ -68,7 +68,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		/// Expression is not supported for Stored Procedures</param>
 		/// <param name="gpsId">System.Int32 primary key value.</param>
 		/// <returns>
-		///	Returns true upon success, false if the data is already loaded; otherwise a exception is thrown..
+		///	Returns true upon success, false if no row has this key; otherwise an exception is thrown.
 		/// </returns>
 		/// <remarks>
 		///	Loads a single row of entity data from the database using the passed expression
