@@ -91,7 +91,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		
 		#endregion
 
-		#region ***** EXTENDED METHODS, PROPERTIES AND ENUMS --- BEGIN
+		#region String Properties
 
 		public override void SetProperties(IDictionary values)
 		{

@@ -73,7 +73,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 
 		#endregion
 
-		#region esDynamicQuery
+		#region String Properties
 		
 		public override void SetProperties(IDictionary values)
 		{
