@@ -158,7 +158,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 		
 		#endregion
 
-		#region ***** EXTENDED METHODS, PROPERTIES AND ENUMS --- BEGIN
+		#region String Properties
 
 		public override void SetProperties(IDictionary values)
 		{
@@ -218,7 +218,7 @@ namespace Fennovik.Mobile.Data.DatabaseObjects
 						case "LdDataBlock":
 						
 							if (value == null || value is System.Object)
-								this.LdDataBlock = (System.Object)value;
+								this.LdDataBlock = value;
 							this.OnPropertyChanged(TblLoggerDataMetadata.PropertyNames.LdDataBlock);
 							break;						
 						case "LdCompleteRead":
