@@ -377,7 +377,7 @@ namespace Fennovik.Mobile.Communication
                     case LoggerProtocol.LG_GET_LOCACTION_CODE:
                         // Battery voltage and location code are always requested with diver number
                         // 01, whichever DiverNumber the logger has.
-                        diverNumber = "0" + 1;
+                        diverNumber = "0" + (int)DiverNumber.Diver;
                         messageAsHexString = string.Format(loggerCommand.LpMessage, logger.MacAddress,
                             diverNumber);
                         break;
