@@ -387,15 +387,15 @@ namespace Fennovik.Mobile.Communication
                         // The message is first built with a placeholder so that the span to be
                         // summed can be cut out. The checksum is the low byte of the sum of those
                         // bytes.
-                        var test = string.Format(loggerCommand.LpMessage, logger.MacAddress, diverNumber,
+                        var placeholderMessage = string.Format(loggerCommand.LpMessage, logger.MacAddress, diverNumber,
                             logger.MemoryBlockNumberToRead.ToHexBlockNumber(5), "CHECKSUM");
 
                         // This takes 32 hex characters starting at offset 39 of the formatted
                         // message, so a change to LpMessage that moves the fields changes the
                         // checksum.
-                        var size = test.Substring(39, 32);
+                        var summedSpan = placeholderMessage.Substring(39, 32);
 
-                        var asArray = size.HexStringToByteArray();
+                        var asArray = summedSpan.HexStringToByteArray();
 
                         var sum = asArray.Aggregate(0, (current, b) => current + b);
 
