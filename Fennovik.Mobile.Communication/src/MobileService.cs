@@ -295,8 +295,8 @@ namespace Fennovik.Mobile.Communication
                     case GatewayProtocol.GW_START_WAKEUPSESSION:
                         // The start message carries the comm-session duration, not the wake-up
                         // duration, in hex.
-                        var secondsToHexString = MobileSettings.Instance.GatewayCommSessionDuration;
-                        messageAsHexString = string.Format(messageAsHexString, secondsToHexString.ToHex());
+                        messageAsHexString = string.Format(messageAsHexString,
+                            MobileSettings.Instance.GatewayCommSessionDuration.ToHex());
                         break;
 
                     case GatewayProtocol.GW_READ_BATTERY:
