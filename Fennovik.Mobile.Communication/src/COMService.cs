@@ -30,7 +30,7 @@ namespace Fennovik.Mobile.Communication
 		/// <summary>
 		/// Initial size of the input buffer of one receive event
 		/// </summary>
-		const int MaximumMessageSize = 1024;
+		const int InitialBufferSize = 1024;
 
 		/// <summary>
 		/// TRUE if start and end byte are accepted
@@ -115,10 +115,10 @@ namespace Fennovik.Mobile.Communication
 		{
 			try
 			{
-				// Bytes are collected in a MaximumMessageSize buffer, doubled whenever it is full,
+				// Bytes are collected in an InitialBufferSize buffer, doubled whenever it is full,
 				// then trimmed to the count actually read. For example, 5 pending bytes give a
 				// 5-byte array, and none pending gives an empty array.
-				var b = new byte[MaximumMessageSize];
+				var b = new byte[InitialBufferSize];
 				var cnt = 0;
 				// The loop reads until BytesToRead is zero, so bytes arriving during the loop join
 				// this batch. One event may therefore carry part of a message or several messages.
