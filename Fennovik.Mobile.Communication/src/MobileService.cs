@@ -265,7 +265,7 @@ namespace Fennovik.Mobile.Communication
             {
                 Logging.Instance.WriteDebugLine(gatewayProtocol.ToString());
 
-                // Get the message from the list
+                // Get the message from the database
                 var gwcommand = new TblGatewayProtocol();
                 gwcommand.Query.Where(gwcommand.Query.CoCode == gatewayProtocol.ToString());
                 if (!gwcommand.Query.Load())
@@ -275,7 +275,7 @@ namespace Fennovik.Mobile.Communication
                 // Get the XML parse fragment
                 if (gwcommand.PdId != null)
                 {
-                    // Get the XML from below the list
+                    // Get the XML mask from its protocol data row
                     var xmlCommand = new TblProtocolData();
                     xmlCommand.Query.Where(xmlCommand.Query.PdId == gwcommand.PdId);
                     if (xmlCommand.Query.Load())
@@ -347,7 +347,7 @@ namespace Fennovik.Mobile.Communication
                 // Get the XML parse fragment
                 if (loggerCommand.PdId != null)
                 {
-                    // Get the XML from below the list
+                    // Get the XML mask from its protocol data row
                     var xmlCommand = _loggerXmlCollection.FirstOrDefault(xml => xml.PdId == loggerCommand.PdId);
                     if (xmlCommand != null)
                         xmlParseFragment = xmlCommand.PdMask;
