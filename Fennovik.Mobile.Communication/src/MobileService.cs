@@ -645,7 +645,7 @@ namespace Fennovik.Mobile.Communication
                     // The first attribute of the DATA element gives the reply length in bytes. A
                     // fragment without it, or a zero, means the reply is not waited for.
                     expectedResponseBytes = String.IsNullOrEmpty(xmlParseFragment) ? 0 : int.Parse(
-                        doc["DATA"].Attributes[0].Value.ToString());
+                        doc["DATA"].Attributes[0].Value);
                 }
 
                 // Replies left over from an earlier request are dropped here, so the reply
