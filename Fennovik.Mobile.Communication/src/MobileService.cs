@@ -265,7 +265,7 @@ namespace Fennovik.Mobile.Communication
             {
                 Logging.Instance.WriteDebugLine(gatewayProtocol.ToString());
 
-                // Get the message from the list
+                // Get the message from the database
                 var gwcommand = new TblGatewayProtocol();
                 gwcommand.Query.Where(gwcommand.Query.CoCode == gatewayProtocol.ToString());
                 if (!gwcommand.Query.Load())
@@ -275,7 +275,7 @@ namespace Fennovik.Mobile.Communication
                 // Get the XML parse fragment
                 if (gwcommand.PdId != null)
                 {
-                    // Get the XML from below the list
+                    // Get the XML mask from its protocol data row
                     var xmlCommand = new TblProtocolData();
                     xmlCommand.Query.Where(xmlCommand.Query.PdId == gwcommand.PdId);
                     if (xmlCommand.Query.Load())
@@ -295,8 +295,8 @@ namespace Fennovik.Mobile.Communication
                     case GatewayProtocol.GW_START_WAKEUPSESSION:
                         // The start message carries the comm-session duration, not the wake-up
                         // duration, in hex.
-                        var secondsToHexString = MobileSettings.Instance.GatewayCommSessionDuration;
-                        messageAsHexString = string.Format(messageAsHexString, secondsToHexString.ToHex());
+                        messageAsHexString = string.Format(messageAsHexString,
+                            MobileSettings.Instance.GatewayCommSessionDuration.ToHex());
                         break;
 
                     case GatewayProtocol.GW_READ_BATTERY:
@@ -347,7 +347,7 @@ namespace Fennovik.Mobile.Communication
                 // Get the XML parse fragment
                 if (loggerCommand.PdId != null)
                 {
-                    // Get the XML from below the list
+                    // Get the XML mask from its protocol data row
                     var xmlCommand = _loggerXmlCollection.FirstOrDefault(xml => xml.PdId == loggerCommand.PdId);
                     if (xmlCommand != null)
                         xmlParseFragment = xmlCommand.PdMask;
@@ -377,7 +377,7 @@ namespace Fennovik.Mobile.Communication
                     case LoggerProtocol.LG_GET_LOCACTION_CODE:
                         // Battery voltage and location code are always requested with diver number
                         // 01, whichever DiverNumber the logger has.
-                        diverNumber = "0" + 1;
+                        diverNumber = "0" + (int)DiverNumber.Diver;
                         messageAsHexString = string.Format(loggerCommand.LpMessage, logger.MacAddress,
                             diverNumber);
                         break;
@@ -387,15 +387,15 @@ namespace Fennovik.Mobile.Communication
                         // The message is first built with a placeholder so that the span to be
                         // summed can be cut out. The checksum is the low byte of the sum of those
                         // bytes.
-                        var test = string.Format(loggerCommand.LpMessage, logger.MacAddress, diverNumber,
+                        var placeholderMessage = string.Format(loggerCommand.LpMessage, logger.MacAddress, diverNumber,
                             logger.MemoryBlockNumberToRead.ToHexBlockNumber(5), "CHECKSUM");
 
                         // This takes 32 hex characters starting at offset 39 of the formatted
                         // message, so a change to LpMessage that moves the fields changes the
                         // checksum.
-                        var size = test.Substring(39, 32);
+                        var summedSpan = placeholderMessage.Substring(39, 32);
 
-                        var asArray = size.HexStringToByteArray();
+                        var asArray = summedSpan.HexStringToByteArray();
 
                         var sum = asArray.Aggregate(0, (current, b) => current + b);
 
@@ -645,7 +645,7 @@ namespace Fennovik.Mobile.Communication
                     // The first attribute of the DATA element gives the reply length in bytes. A
                     // fragment without it, or a zero, means the reply is not waited for.
                     expectedResponseBytes = String.IsNullOrEmpty(xmlParseFragment) ? 0 : int.Parse(
-                        doc["DATA"].Attributes[0].Value.ToString());
+                        doc["DATA"].Attributes[0].Value);
                 }
 
                 // Replies left over from an earlier request are dropped here, so the reply
