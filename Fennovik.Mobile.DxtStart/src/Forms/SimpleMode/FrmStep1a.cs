@@ -569,105 +569,105 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
                     // A lower CorrelationLevel gives a higher C rank: below LoggerCorrelation1 is
                     // C3, below LoggerCorrelation2 is C2, otherwise C1.
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 13;
+                        index = (int)ListviewImageIndex.G1B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 12;
+                        index = (int)ListviewImageIndex.G1B3C2;
                     } else {
-                        index = 11;
+                        index = (int)ListviewImageIndex.G1B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 10;
+                        index = (int)ListviewImageIndex.G1B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 9;
+                        index = (int)ListviewImageIndex.G1B2C2;
                     } else {
-                        index = 8;
+                        index = (int)ListviewImageIndex.G1B2C1;
                     }
                 } else {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 7;
+                        index = (int)ListviewImageIndex.G1B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 6;
+                        index = (int)ListviewImageIndex.G1B1C2;
                     } else {
-                        index = 5;
+                        index = (int)ListviewImageIndex.G1B1C1;
                     }
                 }
             } else if (voltage < MobileSettings.Instance.LoggerBatteryLevel2) {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 22;
+                        index = (int)ListviewImageIndex.G2B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 21;
+                        index = (int)ListviewImageIndex.G2B3C2;
                     } else {
-                        index = 20;
+                        index = (int)ListviewImageIndex.G2B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 19;
+                        index = (int)ListviewImageIndex.G2B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 18;
+                        index = (int)ListviewImageIndex.G2B2C2;
                     } else {
-                        index = 17;
+                        index = (int)ListviewImageIndex.G2B2C1;
                     }
                 } else {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 16;
+                        index = (int)ListviewImageIndex.G2B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 15;
+                        index = (int)ListviewImageIndex.G2B1C2;
                     } else {
-                        index = 14;
+                        index = (int)ListviewImageIndex.G2B1C1;
                     }
                 }
             } else if (voltage < MobileSettings.Instance.LoggerBatteryLevel3) {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 31;
+                        index = (int)ListviewImageIndex.G3B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 30;
+                        index = (int)ListviewImageIndex.G3B3C2;
                     } else {
-                        index = 29;
+                        index = (int)ListviewImageIndex.G3B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 28;
+                        index = (int)ListviewImageIndex.G3B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 27;
+                        index = (int)ListviewImageIndex.G3B2C2;
                     } else {
-                        index = 26;
+                        index = (int)ListviewImageIndex.G3B2C1;
                     }
                 } else {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 25;
+                        index = (int)ListviewImageIndex.G3B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 24;
+                        index = (int)ListviewImageIndex.G3B1C2;
                     } else {
-                        index = 23;
+                        index = (int)ListviewImageIndex.G3B1C1;
                     }
                 }
             } else {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 40;
+                        index = (int)ListviewImageIndex.G4B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 39;
+                        index = (int)ListviewImageIndex.G4B3C2;
                     } else {
-                        index = 38;
+                        index = (int)ListviewImageIndex.G4B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 37;
+                        index = (int)ListviewImageIndex.G4B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 36;
+                        index = (int)ListviewImageIndex.G4B2C2;
                     } else {
-                        index = 35;
+                        index = (int)ListviewImageIndex.G4B2C1;
                     }
                 } else {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 34;
+                        index = (int)ListviewImageIndex.G4B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 33;
+                        index = (int)ListviewImageIndex.G4B1C2;
                     } else {
-                        index = 32;
+                        index = (int)ListviewImageIndex.G4B1C1;
                     }
                 }
             }
