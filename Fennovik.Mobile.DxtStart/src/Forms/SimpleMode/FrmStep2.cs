@@ -119,16 +119,16 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
         }
 
         /// <summary>
-        /// Every row starts with status 4. Status codes are cast to ListviewImageIndex. This form
-        /// sets 2 while a logger is read or sends bytes, 0 after a failed read, 1 after a
-        /// successful one, and 3 for result 2.
+        /// Every row starts as Blank. Status codes are cast to ListviewImageIndex. This form
+        /// sets Process while a logger is read or sends bytes, Error after a failed read, Ok after
+        /// a successful one, and Skipped for result 2.
         /// </summary>
         private Dictionary<string, int> BuildStatusList(Dictionary<string, string> viewList)
         {
             Dictionary<string, int> statusList = new Dictionary<string, int>();
             foreach (KeyValuePair<string, string> item in viewList)
             {
-                statusList.Add(item.Key, 4);
+                statusList.Add(item.Key, (int)ListviewImageIndex.Blank);
             }
             return statusList;
         }
@@ -291,7 +291,7 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
                 _viewList[loggerName] = string.Format("    {0} {1} bytes",
                                                      _typeList[loggerName],
                                                     _byteList[loggerName]);
-                UpdateStatus(loggerName, 2);
+                UpdateStatus(loggerName, (int)ListviewImageIndex.Process);
             }
             catch (Exception ex)
             {
@@ -399,14 +399,14 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
                     {
                         var logger = dbVerbonden[i];
                         _currentLogger = logger;
-                        UpdateStatus(logger.Id.ToString(), 2);
+                        UpdateStatus(logger.Id.ToString(), (int)ListviewImageIndex.Process);
                         // logger is passed by ref. The instance it holds after the call is the one
                         // that is saved and queued.
                         var result = _mobileService.ReadDataFromLogger(ref logger);
 
                         if (result == 0)//Failed
                         {
-                            UpdateStatus(logger.Id.ToString(), 0);
+                            UpdateStatus(logger.Id.ToString(), (int)ListviewImageIndex.Error);
                         }
                         else if (result == 1)//Success
                         {
@@ -415,12 +415,12 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
                             logger.LastProcessTime = DateTime.Now;
                             logger.SaveLogger();
                             _processedLoggers.Add(logger);
-                            UpdateStatus(logger.Id.ToString(), 1);
+                            UpdateStatus(logger.Id.ToString(), (int)ListviewImageIndex.Ok);
                         }
                         else if (result == 2)
                         {
                             _processedLoggers.Add(logger);
-                            UpdateStatus(logger.Id.ToString(), 3);
+                            UpdateStatus(logger.Id.ToString(), (int)ListviewImageIndex.Skipped);
                         }
 
                         // The counter advances for every read, whatever the result.
