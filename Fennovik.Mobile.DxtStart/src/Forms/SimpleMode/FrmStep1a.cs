@@ -450,9 +450,9 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
             // rows directly and in dictionary order.
             _diverBaroList = this.CreateDiverBaroList(this._initialDetectedLoggers);
 
-            foreach (var key in _diverBaroList) {
-                var imageIndex = this.GetImageIndex(key.Value.Baro);
-                AddListItemToListView(lstLocations, (ListviewImageIndex)imageIndex, key.Value.Name);
+            foreach (var pair in _diverBaroList) {
+                var imageIndex = this.GetImageIndex(pair.Value.Baro);
+                AddListItemToListView(lstLocations, (ListviewImageIndex)imageIndex, pair.Value.Name);
             }
             // Every row starts ticked.
             foreach (ListViewItem item in lstLocations.Items) {
