@@ -415,13 +415,13 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
 
         private delegate void AddListItemDelegate(ListView lst, ListviewImageIndex imageIndex, string text);
 
-        public void AddListItemToListView(ListView lst, ListviewImageIndex imageIndex1, string text) {
+        public void AddListItemToListView(ListView lst, ListviewImageIndex imageIndex, string text) {
             if (this.InvokeRequired) {
-                this.Invoke(new AddListItemDelegate(AddListItemToListView), new object[] { lst, imageIndex1, text });
+                this.Invoke(new AddListItemDelegate(AddListItemToListView), new object[] { lst, imageIndex, text });
             } else {
                 lst.Items.Add(new ListViewItem {
                     Text = text,
-                    ImageIndex = (int)imageIndex1
+                    ImageIndex = (int)imageIndex
                 });
                 this.Refresh();
             }
