@@ -436,8 +436,8 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
                 // The row is found by its position among the dictionary keys. This relies on
                 // BuildList having added the rows in the same order the dictionary enumerates.
                 // macAddress must be a key, because -1 from IndexOf makes the Items indexer throw.
-                var l = new List<string>(_diverBaroList.Keys);
-                var index = l.IndexOf(macAddress);
+                var keys = new List<string>(_diverBaroList.Keys);
+                var index = keys.IndexOf(macAddress);
                 lst.Items[index].Text = displayText;
                 lst.Refresh();
             }
