@@ -535,9 +535,9 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
             using (FrmStep3 frmStep3 = new FrmStep3(this.pboDiverGateBatt.Image)) {
                 frmStep3.ShowDialog();
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-                string[] directories = Directory.GetFiles(MobileSettings.Instance.QueueFolder);
+                string[] queueFiles = Directory.GetFiles(MobileSettings.Instance.QueueFolder);
                 // After an upload, the button is disabled when the queue folder holds no files.
-                if (directories == null || directories.Length == 0)
+                if (queueFiles == null || queueFiles.Length == 0)
                     ControlExtension.SetControlPropertyThreadSafe(btnFTP, "Enabled", false);
             }
         }
