@@ -388,12 +388,12 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
         /// <summary>
         /// Creates a list of Diver - Barometer objects from the loggers that were detected before the start of the wake up session.
         /// </summary>
-        /// <param name="_initialDetectedLoggers">List of all loggers that where detected before the start of the wake up session.</param>
+        /// <param name="initialDetectedLoggers">List of all loggers that where detected before the start of the wake up session.</param>
         /// <returns>A list of all Diver - Barometer objects that will be located.</returns>
-        private Dictionary<string, DiverBaro> CreateDiverBaroList(List<Logger> _initialDetectedLoggers) {
+        private Dictionary<string, DiverBaro> CreateDiverBaroList(List<Logger> initialDetectedLoggers) {
             var diverBaroList = new Dictionary<string, DiverBaro>();
             // Get detected loggers that were detected at the initial start of the application
-            foreach (var barologger in _initialDetectedLoggers.OrderBy(logger => logger.DisplayName)) {
+            foreach (var barologger in initialDetectedLoggers.OrderBy(logger => logger.DisplayName)) {
                 // Only Baro entries get a row; Diver entries are used only for
                 // the CSV. If a MAC appears twice, the one first in DisplayName order wins.
                 if (barologger.DiverNumber == DiverNumber.Baro) {
