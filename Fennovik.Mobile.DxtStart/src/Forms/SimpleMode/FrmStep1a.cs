@@ -292,11 +292,9 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
         private void StartSelectedLoggers() {
             try {
                 var keys = new List<string>(_diverBaroList.Keys);
-                foreach (var key in keys) {
-                    var diverBaro = _diverBaroList[key];
+                foreach (var macAddress in keys) {
+                    var diverBaro = _diverBaroList[macAddress];
                     if (diverBaro.Checked) {
-                        var macAddress = key;
-
                         // Try to start wakeup session, if it fails then test this logger again
                         StartWakeUpSession();
                         // Each logger gets its own awake slot. The slot is ended after the start
