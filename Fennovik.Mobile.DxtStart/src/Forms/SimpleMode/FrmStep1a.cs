@@ -295,7 +295,7 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
                 foreach (var macAddress in keys) {
                     var diverBaro = _diverBaroList[macAddress];
                     if (diverBaro.Checked) {
-                        // Try to start wakeup session, if it fails then test this logger again
+                        // Start a wake-up session, unless the previous one is still running
                         StartWakeUpSession();
                         // Each logger gets its own awake slot. The slot is ended after the start
                         // attempt, but only when the wake-up call for it succeeded. A logger whose
