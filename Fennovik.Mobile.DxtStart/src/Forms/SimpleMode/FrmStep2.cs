@@ -219,9 +219,9 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
             return loggerList;
         }
 
-        private void ChangeListItem(int index, string file)
+        private void ChangeListItem(int index, string key)
         {
-            lstInfo.ChangeListItem(index, (ListviewImageIndex)_statusList[file], _viewList[file]);
+            lstInfo.ChangeListItem(index, (ListviewImageIndex)_statusList[key], _viewList[key]);
         }
 
         private void ShowList(Dictionary<string, string> list)
