@@ -375,10 +375,10 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
                 var loggerCount = _initialDetectedLoggers.Count;
 
                 //Gateway
-                var mac = from logger in _initialDetectedLoggers
-                          group logger by logger.MacAddress;
+                var gateways = from logger in _initialDetectedLoggers
+                               group logger by logger.MacAddress;
 
-                foreach (var item in mac)
+                foreach (var item in gateways)
                 {
                     var macAddress = item.Key;
                     List<Logger> dbVerbonden = _initialDetectedLoggers.FindAll(logger=>logger.MacAddress == macAddress).ToList();
