@@ -292,12 +292,10 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
         private void StartSelectedLoggers() {
             try {
                 var keys = new List<string>(_diverBaroList.Keys);
-                foreach (var key in keys) {
-                    var diverBaro = _diverBaroList[key];
+                foreach (var macAddress in keys) {
+                    var diverBaro = _diverBaroList[macAddress];
                     if (diverBaro.Checked) {
-                        var macAddress = key;
-
-                        // Try to start wakeup session, if it fails then test this logger again
+                        // Start a wake-up session, unless the previous one is still running
                         StartWakeUpSession();
                         // Each logger gets its own awake slot. The slot is ended after the start
                         // attempt, but only when the wake-up call for it succeeded. A logger whose
@@ -388,12 +386,12 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
         /// <summary>
         /// Creates a list of Diver - Barometer objects from the loggers that were detected before the start of the wake up session.
         /// </summary>
-        /// <param name="_initialDetectedLoggers">List of all loggers that where detected before the start of the wake up session.</param>
+        /// <param name="initialDetectedLoggers">List of all loggers that where detected before the start of the wake up session.</param>
         /// <returns>A list of all Diver - Barometer objects that will be located.</returns>
-        private Dictionary<string, DiverBaro> CreateDiverBaroList(List<Logger> _initialDetectedLoggers) {
+        private Dictionary<string, DiverBaro> CreateDiverBaroList(List<Logger> initialDetectedLoggers) {
             var diverBaroList = new Dictionary<string, DiverBaro>();
             // Get detected loggers that were detected at the initial start of the application
-            foreach (var barologger in _initialDetectedLoggers.OrderBy(logger => logger.DisplayName)) {
+            foreach (var barologger in initialDetectedLoggers.OrderBy(logger => logger.DisplayName)) {
                 // Only Baro entries get a row; Diver entries are used only for
                 // the CSV. If a MAC appears twice, the one first in DisplayName order wins.
                 if (barologger.DiverNumber == DiverNumber.Baro) {
@@ -415,13 +413,13 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
 
         private delegate void AddListItemDelegate(ListView lst, ListviewImageIndex imageIndex, string text);
 
-        public void AddListItemToListView(ListView lst, ListviewImageIndex imageIndex1, string text) {
+        public void AddListItemToListView(ListView lst, ListviewImageIndex imageIndex, string text) {
             if (this.InvokeRequired) {
-                this.Invoke(new AddListItemDelegate(AddListItemToListView), new object[] { lst, imageIndex1, text });
+                this.Invoke(new AddListItemDelegate(AddListItemToListView), new object[] { lst, imageIndex, text });
             } else {
                 lst.Items.Add(new ListViewItem {
                     Text = text,
-                    ImageIndex = (int)imageIndex1
+                    ImageIndex = (int)imageIndex
                 });
                 this.Refresh();
             }
@@ -436,8 +434,8 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
                 // The row is found by its position among the dictionary keys. This relies on
                 // BuildList having added the rows in the same order the dictionary enumerates.
                 // macAddress must be a key, because -1 from IndexOf makes the Items indexer throw.
-                var l = new List<string>(_diverBaroList.Keys);
-                var index = l.IndexOf(macAddress);
+                var keys = new List<string>(_diverBaroList.Keys);
+                var index = keys.IndexOf(macAddress);
                 lst.Items[index].Text = displayText;
                 lst.Refresh();
             }
@@ -450,9 +448,9 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
             // rows directly and in dictionary order.
             _diverBaroList = this.CreateDiverBaroList(this._initialDetectedLoggers);
 
-            foreach (var key in _diverBaroList) {
-                var imageIndex = this.GetImageIndex(key.Value.Baro);
-                AddListItemToListView(lstLocations, (ListviewImageIndex)imageIndex, key.Value.Name);
+            foreach (var pair in _diverBaroList) {
+                var imageIndex = this.GetImageIndex(pair.Value.Baro);
+                AddListItemToListView(lstLocations, (ListviewImageIndex)imageIndex, pair.Value.Name);
             }
             // Every row starts ticked.
             foreach (ListViewItem item in lstLocations.Items) {
@@ -535,9 +533,9 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
             using (FrmStep3 frmStep3 = new FrmStep3(this.pboDiverGateBatt.Image)) {
                 frmStep3.ShowDialog();
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-                string[] directories = Directory.GetFiles(MobileSettings.Instance.QueueFolder);
+                string[] queueFiles = Directory.GetFiles(MobileSettings.Instance.QueueFolder);
                 // After an upload, the button is disabled when the queue folder holds no files.
-                if (directories == null || directories.Length == 0)
+                if (queueFiles == null || queueFiles.Length == 0)
                     ControlExtension.SetControlPropertyThreadSafe(btnFTP, "Enabled", false);
             }
         }
@@ -569,105 +567,105 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode {
                     // A lower CorrelationLevel gives a higher C rank: below LoggerCorrelation1 is
                     // C3, below LoggerCorrelation2 is C2, otherwise C1.
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 13;
+                        index = (int)ListviewImageIndex.G1B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 12;
+                        index = (int)ListviewImageIndex.G1B3C2;
                     } else {
-                        index = 11;
+                        index = (int)ListviewImageIndex.G1B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 10;
+                        index = (int)ListviewImageIndex.G1B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 9;
+                        index = (int)ListviewImageIndex.G1B2C2;
                     } else {
-                        index = 8;
+                        index = (int)ListviewImageIndex.G1B2C1;
                     }
                 } else {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 7;
+                        index = (int)ListviewImageIndex.G1B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 6;
+                        index = (int)ListviewImageIndex.G1B1C2;
                     } else {
-                        index = 5;
+                        index = (int)ListviewImageIndex.G1B1C1;
                     }
                 }
             } else if (voltage < MobileSettings.Instance.LoggerBatteryLevel2) {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 22;
+                        index = (int)ListviewImageIndex.G2B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 21;
+                        index = (int)ListviewImageIndex.G2B3C2;
                     } else {
-                        index = 20;
+                        index = (int)ListviewImageIndex.G2B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 19;
+                        index = (int)ListviewImageIndex.G2B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 18;
+                        index = (int)ListviewImageIndex.G2B2C2;
                     } else {
-                        index = 17;
+                        index = (int)ListviewImageIndex.G2B2C1;
                     }
                 } else {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 16;
+                        index = (int)ListviewImageIndex.G2B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 15;
+                        index = (int)ListviewImageIndex.G2B1C2;
                     } else {
-                        index = 14;
+                        index = (int)ListviewImageIndex.G2B1C1;
                     }
                 }
             } else if (voltage < MobileSettings.Instance.LoggerBatteryLevel3) {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 31;
+                        index = (int)ListviewImageIndex.G3B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 30;
+                        index = (int)ListviewImageIndex.G3B3C2;
                     } else {
-                        index = 29;
+                        index = (int)ListviewImageIndex.G3B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 28;
+                        index = (int)ListviewImageIndex.G3B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 27;
+                        index = (int)ListviewImageIndex.G3B2C2;
                     } else {
-                        index = 26;
+                        index = (int)ListviewImageIndex.G3B2C1;
                     }
                 } else {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 25;
+                        index = (int)ListviewImageIndex.G3B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 24;
+                        index = (int)ListviewImageIndex.G3B1C2;
                     } else {
-                        index = 23;
+                        index = (int)ListviewImageIndex.G3B1C1;
                     }
                 }
             } else {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 40;
+                        index = (int)ListviewImageIndex.G4B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 39;
+                        index = (int)ListviewImageIndex.G4B3C2;
                     } else {
-                        index = 38;
+                        index = (int)ListviewImageIndex.G4B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 37;
+                        index = (int)ListviewImageIndex.G4B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 36;
+                        index = (int)ListviewImageIndex.G4B2C2;
                     } else {
-                        index = 35;
+                        index = (int)ListviewImageIndex.G4B2C1;
                     }
                 } else {
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        index = 34;
+                        index = (int)ListviewImageIndex.G4B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
-                        index = 33;
+                        index = (int)ListviewImageIndex.G4B1C2;
                     } else {
-                        index = 32;
+                        index = (int)ListviewImageIndex.G4B1C1;
                     }
                 }
             }
