@@ -72,7 +72,6 @@ namespace Fennovik.Mobile.DiverMobile
                 }
                 catch (Exception ex)
                 {
-                    string err = ex.Message;
                     Logging.Instance.LogToDatabase(ex, LogType.Fatal);
                     MessageBox.Show("See log file for details.\r\nClosing this application.", "Fatal Application Error");
                 }

@@ -192,8 +192,6 @@ namespace Fennovik.Mobile.DiverMobile.Forms
             {
                 // The battery query runs before transparent mode is restarted; a MobileException
                 // only leaves the 100% image set in the constructor.
-                bool tmpMode = _mobileService.IsInTransparantMode;
-
                 string gwBatteryLevel = _mobileService.GetBatteryLevel();
                 if (!string.IsNullOrEmpty(gwBatteryLevel))
                 {
