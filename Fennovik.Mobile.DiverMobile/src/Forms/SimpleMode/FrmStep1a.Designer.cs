@@ -619,38 +619,38 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     //B3
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 13;
+                        //C3
+                        index = (int)ListviewImageIndex.G1B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 12;
+                        index = (int)ListviewImageIndex.G1B3C2;
                     } else {
-                        //C3
-                        index = 11;
+                        //C1
+                        index = (int)ListviewImageIndex.G1B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     //B2
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 10;
+                        //C3
+                        index = (int)ListviewImageIndex.G1B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 9;
+                        index = (int)ListviewImageIndex.G1B2C2;
                     } else {
-                        //C3
-                        index = 8;
+                        //C1
+                        index = (int)ListviewImageIndex.G1B2C1;
                     }
                 } else {
                     //B1
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 7;
+                        //C3
+                        index = (int)ListviewImageIndex.G1B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 6;
+                        index = (int)ListviewImageIndex.G1B1C2;
                     } else {
-                        //C3
-                        index = 5;
+                        //C1
+                        index = (int)ListviewImageIndex.G1B1C1;
                     }
                 }
             } else if (battery < MobileSettings.Instance.LoggerBatteryLevel2) {
@@ -658,38 +658,38 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     //B3
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 22;
+                        //C3
+                        index = (int)ListviewImageIndex.G2B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 21;
+                        index = (int)ListviewImageIndex.G2B3C2;
                     } else {
-                        //C3
-                        index = 20;
+                        //C1
+                        index = (int)ListviewImageIndex.G2B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     //B2
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 19;
+                        //C3
+                        index = (int)ListviewImageIndex.G2B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 18;
+                        index = (int)ListviewImageIndex.G2B2C2;
                     } else {
-                        //C3
-                        index = 17;
+                        //C1
+                        index = (int)ListviewImageIndex.G2B2C1;
                     }
                 } else {
                     //B1
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 16;
+                        //C3
+                        index = (int)ListviewImageIndex.G2B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 15;
+                        index = (int)ListviewImageIndex.G2B1C2;
                     } else {
-                        //C3
-                        index = 14;
+                        //C1
+                        index = (int)ListviewImageIndex.G2B1C1;
                     }
                 }
 
@@ -698,38 +698,38 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     //B3
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 31;
+                        //C3
+                        index = (int)ListviewImageIndex.G3B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 30;
+                        index = (int)ListviewImageIndex.G3B3C2;
                     } else {
-                        //C3
-                        index = 29;
+                        //C1
+                        index = (int)ListviewImageIndex.G3B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     //B2
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 28;
+                        //C3
+                        index = (int)ListviewImageIndex.G3B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 27;
+                        index = (int)ListviewImageIndex.G3B2C2;
                     } else {
-                        //C3
-                        index = 26;
+                        //C1
+                        index = (int)ListviewImageIndex.G3B2C1;
                     }
                 } else {
                     //B1
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 25;
+                        //C3
+                        index = (int)ListviewImageIndex.G3B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 24;
+                        index = (int)ListviewImageIndex.G3B1C2;
                     } else {
-                        //C3
-                        index = 23;
+                        //C1
+                        index = (int)ListviewImageIndex.G3B1C1;
                     }
                 }
             } else {
@@ -737,38 +737,38 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     //B3
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 40;
+                        //C3
+                        index = (int)ListviewImageIndex.G4B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 39;
+                        index = (int)ListviewImageIndex.G4B3C2;
                     } else {
-                        //C3
-                        index = 38;
+                        //C1
+                        index = (int)ListviewImageIndex.G4B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     //B2
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 37;
+                        //C3
+                        index = (int)ListviewImageIndex.G4B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 36;
+                        index = (int)ListviewImageIndex.G4B2C2;
                     } else {
-                        //C3
-                        index = 35;
+                        //C1
+                        index = (int)ListviewImageIndex.G4B2C1;
                     }
                 } else {
                     //B1
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 34;
+                        //C3
+                        index = (int)ListviewImageIndex.G4B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 33;
+                        index = (int)ListviewImageIndex.G4B1C2;
                     } else {
-                        //C3
-                        index = 32;
+                        //C1
+                        index = (int)ListviewImageIndex.G4B1C1;
                     }
                 }
             }
