@@ -378,7 +378,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
             Dictionary<String, Int32> statusList = new Dictionary<String, Int32>();
 
             foreach (KeyValuePair<String, DiverBaro> kvp in diverBaroList) {
-                statusList.Add(kvp.Key, 4);
+                statusList.Add(kvp.Key, (int)ListviewImageIndex.Blank);
             }
 
             return statusList;

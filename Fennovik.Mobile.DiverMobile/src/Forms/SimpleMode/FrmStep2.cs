@@ -94,9 +94,9 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
             Dictionary<string, int> returnValue = new Dictionary<string, int>();
             foreach (KeyValuePair<string, string> pair in viewList)
             {
-                // Every row starts with status 4; ProcessDataLoggers later sets 2 while reading,
-                // 0, 1 or 3 from the read result.
-                returnValue.Add(pair.Key, 4);
+                // Every row starts Blank; ProcessDataLoggers later sets Process while reading,
+                // Error, Ok or Skipped from the read result.
+                returnValue.Add(pair.Key, (int)ListviewImageIndex.Blank);
             }
             return returnValue;
         }
@@ -249,7 +249,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
                 // Overwrites the indented child label built in BuildViewList, e.g. "    Diver 1024
                 // bytes" after 1024 bytes have arrived in total.
                 _viewList[loggerName] = string.Format("    {0} {1} bytes", _typeList[loggerName], _byteList[loggerName]);
-                UpdateStatus(loggerName, 2); //Reading data
+                UpdateStatus(loggerName, (int)ListviewImageIndex.Process); //Reading data
             }
             catch (Exception e)
             {
@@ -354,26 +354,26 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
                             StartWakeUpSession();
                             Logger logger = logs[ix];
                             _currentLogger = logger;
-                            UpdateStatus(logger.Id.ToString(), 2);
-                            // Result 0 marks the row with status 0 and does not queue the logger;
+                            UpdateStatus(logger.Id.ToString(), (int)ListviewImageIndex.Process);
+                            // Result 0 marks the row Error and does not queue the logger;
                             // 1 stamps and saves the logger before queueing it; 2 queues it
-                            // without saving. Any other value leaves the row at status 2.
+                            // without saving. Any other value leaves the row at Process.
                             int result = _mobileService.ReadDataFromLogger(ref logger);
                             if (result == 0)
                             {
-                                UpdateStatus(logger.Id.ToString(), 0);
+                                UpdateStatus(logger.Id.ToString(), (int)ListviewImageIndex.Error);
                             }
                             else if (result == 1)
                             {
                                 logger.LastProcessTime = DateTime.Now;
                                 logger.SaveLogger();
                                 _processedLoggers.Add(logger);
-                                UpdateStatus(logger.Id.ToString(), 1);
+                                UpdateStatus(logger.Id.ToString(), (int)ListviewImageIndex.Ok);
                             }
                             else if (result == 2)
                             {
                                 _processedLoggers.Add(logger);
-                                UpdateStatus(logger.Id.ToString(), 3);
+                                UpdateStatus(logger.Id.ToString(), (int)ListviewImageIndex.Skipped);
                             }
                             UpdateMainProgressBar(loggerCounter++, loggerCount);
                         }
