@@ -303,9 +303,9 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
             lstProcessedLocations.Columns.Add("", Width-40, HorizontalAlignment.Left);
         }
 
-        private Dictionary<String, DiverBaro> CreateDiverBaroList(List<Logger> _initialDetectedLoggers) {
+        private Dictionary<String, DiverBaro> CreateDiverBaroList(List<Logger> loggers) {
             Dictionary<String, DiverBaro> diverBaroList = new Dictionary<String, DiverBaro>();
-            foreach (Logger l in _initialDetectedLoggers) {
+            foreach (Logger l in loggers) {
                 if (diverBaroList.ContainsKey(l.MacAddress)) {
                     diverBaroList[l.MacAddress].ProcessLogger(l);
                 } else {
@@ -359,7 +359,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
         }
 
         private Dictionary<String, DiverBaro> CreateDiverBaroListToday(Dictionary<String, DiverBaro> diverBaroList) {
-            Dictionary<String, DiverBaro> diverBaroListNew = new Dictionary<String, DiverBaro>();
+            Dictionary<String, DiverBaro> diverBaroListToday = new Dictionary<String, DiverBaro>();
             foreach (KeyValuePair<String, DiverBaro> kvp in diverBaroList) {
                 Logger baro = kvp.Value.Baro;
                 Logger diver = kvp.Value.Diver;
@@ -367,11 +367,11 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
                 DateTime? dtDiver = diver == null ? (DateTime?)null : diver.LastProcessTime;
 
                 if (dtBaro != null && dtBaro >= DateTime.Today && dtDiver!=null && dtDiver >= DateTime.Today) {
-                    diverBaroListNew.Add(kvp.Key, kvp.Value);
+                    diverBaroListToday.Add(kvp.Key, kvp.Value);
                 }
             }
 
-            return diverBaroListNew;
+            return diverBaroListToday;
         }
 
         private Dictionary<String, Int32> BuildStatusList(Dictionary<String, DiverBaro> diverBaroList) {
@@ -415,13 +415,13 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
             BuildList();
         }
 
-        public void AddListItemToListView(ListView lst, ListviewImageIndex imageIndex1, String text) {
+        public void AddListItemToListView(ListView lst, ListviewImageIndex imageIndex, String text) {
             if (InvokeRequired) {
-                Invoke(new AddListItemDelegate(AddListItemToListView), new Object[] { lst, imageIndex1, text });
+                Invoke(new AddListItemDelegate(AddListItemToListView), new Object[] { lst, imageIndex, text });
                 return;
             }
 
-            lst.Items.Add(new ListViewItem() { Text = text, ImageIndex = (int)imageIndex1 });
+            lst.Items.Add(new ListViewItem() { Text = text, ImageIndex = (int)imageIndex });
             Refresh();//Needed to show images while bluetooth is busy.
         }
 
@@ -433,14 +433,14 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
             _statusListNew = BuildStatusList(_diverBaroList);
             _statusListToday = BuildStatusList(_diverBaroList);
 
-            foreach (KeyValuePair<String, DiverBaro> logger in _diverBaroViewDictNew) {
-                Int32 index = GetImageIndex(logger.Value.Baro);
-                AddListItemToListView(lstNewLocations, (ListviewImageIndex)index, logger.Value.Name);
+            foreach (KeyValuePair<String, DiverBaro> kvp in _diverBaroViewDictNew) {
+                Int32 index = GetImageIndex(kvp.Value.Baro);
+                AddListItemToListView(lstNewLocations, (ListviewImageIndex)index, kvp.Value.Name);
             }
 
-            foreach (KeyValuePair<String, DiverBaro> logger in _diverBaroViewDictProcessed) {
-                Int32 index = GetImageIndex(logger.Value.Baro);
-                AddListItemToListView(lstProcessedLocations, (ListviewImageIndex)index, logger.Value.Name);
+            foreach (KeyValuePair<String, DiverBaro> kvp in _diverBaroViewDictProcessed) {
+                Int32 index = GetImageIndex(kvp.Value.Baro);
+                AddListItemToListView(lstProcessedLocations, (ListviewImageIndex)index, kvp.Value.Name);
             }
 
             foreach (ListViewItem item in lstNewLocations.Items) {
