@@ -180,11 +180,11 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
             return returnValue;
         }
 
-        private void ChangeListItem(int index, string file)
+        private void ChangeListItem(int index, string key)
         {
             // Both dictionaries are keyed by the same string; a key missing from either throws
             // KeyNotFoundException, so every key passed here must come from _viewList.
-            lstInfo.ChangeListItem(index, (ListviewImageIndex)_statusList[file], _viewList[file]);
+            lstInfo.ChangeListItem(index, (ListviewImageIndex)_statusList[key], _viewList[key]);
         }
 
         private void ShowList(Dictionary<string, string> list)
@@ -344,8 +344,8 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
                     string macAddress = grp.Key;
                     var logs = _initialDetectedLoggers.FindAll(logger => logger.MacAddress == macAddress).ToList();
                     StartWakeUpSession();
-                    bool loggers = _mobileService.StartWakeUpSessionLogger(macAddress);
-                    if (loggers)
+                    bool awake = _mobileService.StartWakeUpSessionLogger(macAddress);
+                    if (awake)
                     {
                         // The main progress bar only advances for loggers in groups that were
                         // woken, so it can stop short of its maximum.
@@ -448,8 +448,8 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
             // index 1 is shown at row 5 - 1 - 1 = 3. A name not in _viewList gives index -1 and
             // row Count, but ChangeListItem then throws on the missing status key before that row
             // is used.
-            int item = keyList.Count - 1 - index;
-            ChangeListItem(item, loggerName);
+            int row = keyList.Count - 1 - index;
+            ChangeListItem(row, loggerName);
         }
 
         /// <summary>
