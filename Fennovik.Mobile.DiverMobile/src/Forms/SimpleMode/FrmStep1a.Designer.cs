@@ -203,7 +203,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
         private delegate void AddListItemDelegate(ListView lst,ListviewImageIndex imageIndex, String text);
 
         /// <summary>
-        /// Default constructor
+        /// Constructor
         /// </summary>
         public FrmStep1a(MobileService mobileService) {
             InitializeComponent();

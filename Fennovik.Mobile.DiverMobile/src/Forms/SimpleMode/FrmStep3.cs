@@ -36,7 +36,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
         readonly FTP ftp;
 
         /// <summary>
-        /// Timer to handle escape to next step (and extra shutdown features)
+        /// Timer whose first tick lists and sends the queued files, once the form is shown
         /// </summary>
         private readonly Timer _timer = new Timer();
         private bool _closingAllowed;
