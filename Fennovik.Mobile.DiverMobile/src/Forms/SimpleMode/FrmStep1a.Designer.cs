@@ -203,7 +203,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
         private delegate void AddListItemDelegate(ListView lst,ListviewImageIndex imageIndex, String text);
 
         /// <summary>
-        /// Default constructor
+        /// Constructor
         /// </summary>
         public FrmStep1a(MobileService mobileService) {
             InitializeComponent();
@@ -303,9 +303,9 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
             lstProcessedLocations.Columns.Add("", Width-40, HorizontalAlignment.Left);
         }
 
-        private Dictionary<String, DiverBaro> CreateDiverBaroList(List<Logger> _initialDetectedLoggers) {
+        private Dictionary<String, DiverBaro> CreateDiverBaroList(List<Logger> loggers) {
             Dictionary<String, DiverBaro> diverBaroList = new Dictionary<String, DiverBaro>();
-            foreach (Logger l in _initialDetectedLoggers) {
+            foreach (Logger l in loggers) {
                 if (diverBaroList.ContainsKey(l.MacAddress)) {
                     diverBaroList[l.MacAddress].ProcessLogger(l);
                 } else {
@@ -359,7 +359,7 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
         }
 
         private Dictionary<String, DiverBaro> CreateDiverBaroListToday(Dictionary<String, DiverBaro> diverBaroList) {
-            Dictionary<String, DiverBaro> diverBaroListNew = new Dictionary<String, DiverBaro>();
+            Dictionary<String, DiverBaro> diverBaroListToday = new Dictionary<String, DiverBaro>();
             foreach (KeyValuePair<String, DiverBaro> kvp in diverBaroList) {
                 Logger baro = kvp.Value.Baro;
                 Logger diver = kvp.Value.Diver;
@@ -367,18 +367,18 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
                 DateTime? dtDiver = diver == null ? (DateTime?)null : diver.LastProcessTime;
 
                 if (dtBaro != null && dtBaro >= DateTime.Today && dtDiver!=null && dtDiver >= DateTime.Today) {
-                    diverBaroListNew.Add(kvp.Key, kvp.Value);
+                    diverBaroListToday.Add(kvp.Key, kvp.Value);
                 }
             }
 
-            return diverBaroListNew;
+            return diverBaroListToday;
         }
 
         private Dictionary<String, Int32> BuildStatusList(Dictionary<String, DiverBaro> diverBaroList) {
             Dictionary<String, Int32> statusList = new Dictionary<String, Int32>();
 
             foreach (KeyValuePair<String, DiverBaro> kvp in diverBaroList) {
-                statusList.Add(kvp.Key, 4);
+                statusList.Add(kvp.Key, (int)ListviewImageIndex.Blank);
             }
 
             return statusList;
@@ -415,13 +415,13 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
             BuildList();
         }
 
-        public void AddListItemToListView(ListView lst, ListviewImageIndex imageIndex1, String text) {
+        public void AddListItemToListView(ListView lst, ListviewImageIndex imageIndex, String text) {
             if (InvokeRequired) {
-                Invoke(new AddListItemDelegate(AddListItemToListView), new Object[] { lst, imageIndex1, text });
+                Invoke(new AddListItemDelegate(AddListItemToListView), new Object[] { lst, imageIndex, text });
                 return;
             }
 
-            lst.Items.Add(new ListViewItem() { Text = text, ImageIndex = (int)imageIndex1 });
+            lst.Items.Add(new ListViewItem() { Text = text, ImageIndex = (int)imageIndex });
             Refresh();//Needed to show images while bluetooth is busy.
         }
 
@@ -433,14 +433,14 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
             _statusListNew = BuildStatusList(_diverBaroList);
             _statusListToday = BuildStatusList(_diverBaroList);
 
-            foreach (KeyValuePair<String, DiverBaro> logger in _diverBaroViewDictNew) {
-                Int32 index = GetImageIndex(logger.Value.Baro);
-                AddListItemToListView(lstNewLocations, (ListviewImageIndex)index, logger.Value.Name);
+            foreach (KeyValuePair<String, DiverBaro> kvp in _diverBaroViewDictNew) {
+                Int32 index = GetImageIndex(kvp.Value.Baro);
+                AddListItemToListView(lstNewLocations, (ListviewImageIndex)index, kvp.Value.Name);
             }
 
-            foreach (KeyValuePair<String, DiverBaro> logger in _diverBaroViewDictProcessed) {
-                Int32 index = GetImageIndex(logger.Value.Baro);
-                AddListItemToListView(lstProcessedLocations, (ListviewImageIndex)index, logger.Value.Name);
+            foreach (KeyValuePair<String, DiverBaro> kvp in _diverBaroViewDictProcessed) {
+                Int32 index = GetImageIndex(kvp.Value.Baro);
+                AddListItemToListView(lstProcessedLocations, (ListviewImageIndex)index, kvp.Value.Name);
             }
 
             foreach (ListViewItem item in lstNewLocations.Items) {
@@ -619,38 +619,38 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     //B3
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 13;
+                        //C3
+                        index = (int)ListviewImageIndex.G1B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 12;
+                        index = (int)ListviewImageIndex.G1B3C2;
                     } else {
-                        //C3
-                        index = 11;
+                        //C1
+                        index = (int)ListviewImageIndex.G1B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     //B2
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 10;
+                        //C3
+                        index = (int)ListviewImageIndex.G1B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 9;
+                        index = (int)ListviewImageIndex.G1B2C2;
                     } else {
-                        //C3
-                        index = 8;
+                        //C1
+                        index = (int)ListviewImageIndex.G1B2C1;
                     }
                 } else {
                     //B1
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 7;
+                        //C3
+                        index = (int)ListviewImageIndex.G1B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 6;
+                        index = (int)ListviewImageIndex.G1B1C2;
                     } else {
-                        //C3
-                        index = 5;
+                        //C1
+                        index = (int)ListviewImageIndex.G1B1C1;
                     }
                 }
             } else if (battery < MobileSettings.Instance.LoggerBatteryLevel2) {
@@ -658,38 +658,38 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     //B3
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 22;
+                        //C3
+                        index = (int)ListviewImageIndex.G2B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 21;
+                        index = (int)ListviewImageIndex.G2B3C2;
                     } else {
-                        //C3
-                        index = 20;
+                        //C1
+                        index = (int)ListviewImageIndex.G2B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     //B2
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 19;
+                        //C3
+                        index = (int)ListviewImageIndex.G2B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 18;
+                        index = (int)ListviewImageIndex.G2B2C2;
                     } else {
-                        //C3
-                        index = 17;
+                        //C1
+                        index = (int)ListviewImageIndex.G2B2C1;
                     }
                 } else {
                     //B1
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 16;
+                        //C3
+                        index = (int)ListviewImageIndex.G2B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 15;
+                        index = (int)ListviewImageIndex.G2B1C2;
                     } else {
-                        //C3
-                        index = 14;
+                        //C1
+                        index = (int)ListviewImageIndex.G2B1C1;
                     }
                 }
 
@@ -698,38 +698,38 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     //B3
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 31;
+                        //C3
+                        index = (int)ListviewImageIndex.G3B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 30;
+                        index = (int)ListviewImageIndex.G3B3C2;
                     } else {
-                        //C3
-                        index = 29;
+                        //C1
+                        index = (int)ListviewImageIndex.G3B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     //B2
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 28;
+                        //C3
+                        index = (int)ListviewImageIndex.G3B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 27;
+                        index = (int)ListviewImageIndex.G3B2C2;
                     } else {
-                        //C3
-                        index = 26;
+                        //C1
+                        index = (int)ListviewImageIndex.G3B2C1;
                     }
                 } else {
                     //B1
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 25;
+                        //C3
+                        index = (int)ListviewImageIndex.G3B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 24;
+                        index = (int)ListviewImageIndex.G3B1C2;
                     } else {
-                        //C3
-                        index = 23;
+                        //C1
+                        index = (int)ListviewImageIndex.G3B1C1;
                     }
                 }
             } else {
@@ -737,38 +737,38 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode {
                 if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal1) {
                     //B3
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 40;
+                        //C3
+                        index = (int)ListviewImageIndex.G4B3C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 39;
+                        index = (int)ListviewImageIndex.G4B3C2;
                     } else {
-                        //C3
-                        index = 38;
+                        //C1
+                        index = (int)ListviewImageIndex.G4B3C1;
                     }
                 } else if (diver.SignalStrength > MobileSettings.Instance.LoggerSignal2) {
                     //B2
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 37;
+                        //C3
+                        index = (int)ListviewImageIndex.G4B2C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 36;
+                        index = (int)ListviewImageIndex.G4B2C2;
                     } else {
-                        //C3
-                        index = 35;
+                        //C1
+                        index = (int)ListviewImageIndex.G4B2C1;
                     }
                 } else {
                     //B1
                     if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation1) {
-                        //C1
-                        index = 34;
+                        //C3
+                        index = (int)ListviewImageIndex.G4B1C3;
                     } else if (diver.CorrelationLevel < MobileSettings.Instance.LoggerCorrelation2) {
                         //C2
-                        index = 33;
+                        index = (int)ListviewImageIndex.G4B1C2;
                     } else {
-                        //C3
-                        index = 32;
+                        //C1
+                        index = (int)ListviewImageIndex.G4B1C1;
                     }
                 }
             }
