@@ -30,7 +30,7 @@ namespace Fennovik.Mobile.Communication
 
         public delegate void GwLoggerDetected(Logger logger);
 
-        public delegate void GwLoggerInfoReceived(string loggerName, int bytesRead);
+        public delegate void GwLoggerInfoReceived(string loggerId, int bytesRead);
 
         public delegate void GwWakeupFinished(List<Logger> loggers);
 

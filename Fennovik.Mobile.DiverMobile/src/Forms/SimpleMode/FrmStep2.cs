@@ -238,18 +238,18 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
             lstInfo.RefreshList();
         }
 
-        private void MobileServiceGatewayLoggerInfoReceived(string loggerName, int bytesRead)
+        private void MobileServiceGatewayLoggerInfoReceived(string loggerId, int bytesRead)
         {
             try
             {
-                // Runs on the thread that raises the gateway event; a logger name not in _byteList
+                // Runs on the thread that raises the gateway event; a logger id not in _byteList
                 // or _typeList throws here and is only logged, so the byte count for that event is
                 // lost.
-                _byteList[loggerName] = _byteList[loggerName] + bytesRead;
+                _byteList[loggerId] = _byteList[loggerId] + bytesRead;
                 // Overwrites the indented child label built in BuildViewList, e.g. "    Diver 1024
                 // bytes" after 1024 bytes have arrived in total.
-                _viewList[loggerName] = string.Format("    {0} {1} bytes", _typeList[loggerName], _byteList[loggerName]);
-                UpdateStatus(loggerName, (int)ListviewImageIndex.Process); //Reading data
+                _viewList[loggerId] = string.Format("    {0} {1} bytes", _typeList[loggerId], _byteList[loggerId]);
+                UpdateStatus(loggerId, (int)ListviewImageIndex.Process); //Reading data
             }
             catch (Exception e)
             {
@@ -439,17 +439,17 @@ namespace Fennovik.Mobile.DiverMobile.Forms.SimpleMode
             }
         }
 
-        private void UpdateStatus(string loggerName, int status)
+        private void UpdateStatus(string loggerId, int status)
         {
             List<string> keyList = new List<string>(_viewList.Keys);
-            _statusList[loggerName] = status;
-            int index = keyList.IndexOf(loggerName);
+            _statusList[loggerId] = status;
+            int index = keyList.IndexOf(loggerId);
             // Mirrors the reversed row order set up in BuildListView: with 5 keys, the key at
             // index 1 is shown at row 5 - 1 - 1 = 3. A name not in _viewList gives index -1 and
             // row Count, but ChangeListItem then throws on the missing status key before that row
             // is used.
             int row = keyList.Count - 1 - index;
-            ChangeListItem(row, loggerName);
+            ChangeListItem(row, loggerId);
         }
 
         /// <summary>

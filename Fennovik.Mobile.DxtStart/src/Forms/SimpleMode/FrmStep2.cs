@@ -281,17 +281,17 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
 
         /// <summary>
         /// Bytes accumulate per logger. Reports of 512 and then 256 show "    Diver 768 bytes". An
-        /// unknown logger name throws KeyNotFoundException, which is logged and not rethrown.
+        /// unknown logger id throws KeyNotFoundException, which is logged and not rethrown.
         /// </summary>
-        private void MobileServiceGatewayLoggerInfoReceived(string loggerName, int bytesRead)
+        private void MobileServiceGatewayLoggerInfoReceived(string loggerId, int bytesRead)
         {
             try
             {
-                _byteList[loggerName] = _byteList[loggerName] + bytesRead;
-                _viewList[loggerName] = string.Format("    {0} {1} bytes",
-                                                     _typeList[loggerName],
-                                                    _byteList[loggerName]);
-                UpdateStatus(loggerName, (int)ListviewImageIndex.Process);
+                _byteList[loggerId] = _byteList[loggerId] + bytesRead;
+                _viewList[loggerId] = string.Format("    {0} {1} bytes",
+                                                     _typeList[loggerId],
+                                                    _byteList[loggerId]);
+                UpdateStatus(loggerId, (int)ListviewImageIndex.Process);
             }
             catch (Exception ex)
             {
@@ -494,16 +494,16 @@ namespace Fennovik.Mobile.DxtStart.Forms.SimpleMode
         /// The list view holds the _viewList keys in reverse order, so a key at position index sits
         /// in row Count - 1 - index. With 6 keys, the key at position 1 is row 4. This only holds
         /// while keys are never added to or removed from _viewList after BuildListView; later code
-        /// only reassigns values. loggerName must be a key of _viewList, or the lookup in
+        /// only reassigns values. loggerId must be a key of _viewList, or the lookup in
         /// ChangeListItem throws.
         /// </summary>
-        private void UpdateStatus(string loggerName, int status)
+        private void UpdateStatus(string loggerId, int status)
         {
             var viewList = new List<string>(_viewList.Keys);
-            _statusList[loggerName] = status;
-            var index = viewList.IndexOf(loggerName);
+            _statusList[loggerId] = status;
+            var index = viewList.IndexOf(loggerId);
             var indexInListviewItems = viewList.Count - 1 - index;
-            ChangeListItem(indexInListviewItems, loggerName);
+            ChangeListItem(indexInListviewItems, loggerId);
         }
 
         /// <summary>
